@@ -1,0 +1,77 @@
+public static class CustomLevelHelper {
+
+	/// <summary>
+	/// Reuses the existing component or adds one, then sets the header and the first page.
+	/// </summary>
+	public static void SetStartMessage (LevelBehaviours target, string title, string content) {
+		ScenarioStartMessage message = target.GetComponent<ScenarioStartMessage>() ?? target.gameObject.AddComponent<ScenarioStartMessage>();
+		// A newly added component has no message, so a one-page message is built.
+		if(message.message == null) {
+			message.message = MakeOnePageMessage (title, content);
+		}
+		else {
+			message.message.header = title;
+			message.message.pages[0].body = content;
+		}
+	}
+	public static void SetEndMessage (LevelBehaviours target, string title, string content) {
+		ScenarioEndMessage message = target.GetComponent<ScenarioEndMessage>() ?? target.gameObject.AddComponent<ScenarioEndMessage>();
+		if(message.message == null) {
+			message.message = MakeOnePageMessage (title, content);
+		}
+		else {
+			message.message.header = title;
+			message.message.pages[0].body = content;
+		}
+	}
+
+	/// <summary>
+	/// Builds a one-page message in memory. HideAndDontSave keeps it out of the hierarchy and stops
+	/// it being saved with the scene.
+	/// </summary>
+	private static InformationBoxContent MakeOnePageMessage (string title, string content) {
+		InformationBoxContent message = UnityEngine.ScriptableObject.CreateInstance<InformationBoxContent>();
+		message.header = title;
+		InformationBoxPage page = new InformationBoxPage();
+		page.body = content;
+		message.pages.Add(page);
+		message.hideFlags = UnityEngine.HideFlags.HideAndDontSave;
+		return message;
+	}
+
+	public static void SetPopulationObjective (LevelBehaviours target, int value) {
+		PopulationObjective component = target.GetComponent<PopulationObjective>() ?? target.gameObject.AddComponent<PopulationObjective>();
+		component.ObjectiveId = "PopulationObjective";
+		component.ObjectiveLabel = "@population_objective";
+		component.Population = value;
+	}
+	public static void SetTimeObjective (LevelBehaviours target, int value) {
+		TimeObjective component = target.GetComponent<TimeObjective>() ?? target.gameObject.AddComponent<TimeObjective>();
+		component.ObjectiveId = "TimeObjective";
+		component.ObjectiveLabel = "@time_objective";
+		component.Days = value;
+	}
+	/// <summary>
+	/// This shares MoneyObjective with SetPositiveIncomeObjective, so whichever runs last sets the
+	/// id and the mode.
+	/// </summary>
+	public static void SetMoneyObjective (LevelBehaviours target, int value) {
+		MoneyObjective component = target.GetComponent<MoneyObjective>() ?? target.gameObject.AddComponent<MoneyObjective>();
+		component.ObjectiveId = "MoneyObjective";
+		component.ObjectiveLabel = "@money_objective";
+		component.Value = value;
+		component.UseIncome = false;
+	}
+	public static void SetPositiveIncomeObjective (LevelBehaviours target) {
+		MoneyObjective component = target.GetComponent<MoneyObjective>() ?? target.gameObject.AddComponent<MoneyObjective>();
+		component.ObjectiveId = "PositiveIncomeObjective";
+		component.ObjectiveLabel = "@positive_income_objective";
+		// With UseIncome set, a Value of 0 is the threshold for income.
+		component.Value = 0;
+		component.UseIncome = true;
+	}
+	public static void SetStartingMoney (LevelBehaviours target, int value) {
+		ScenarioStartMoney component = target.GetComponent<ScenarioStartMoney>() ?? target.gameObject.AddComponent<ScenarioStartMoney>();
+		component.Money = value;
+	}
+}

@@ -1,0 +1,24 @@
+using UnityEngine;
+
+public class LeaveRubble : GameBehaviour
+{
+	/// <summary>
+	/// Units removed by the bulldozer leave no rubble; otherwise every footprint tile gets the same
+	/// random rubble variant.
+	/// </summary>
+	protected override void OnBehaviourEnd(bool isBulldozer)
+	{
+		if (isBulldozer)
+		{
+			return;
+		}
+		UnitsLayer unitsLayer = City.GetLayer<UnitsLayer>("Units");
+		PropsLayer propsLayer = City.GetLayer<PropsLayer>("Props");
+		int num = Random.Range(0, propsLayer.RubbleCount);
+		System.Collections.Generic.IEnumerable<TileIndex> footprint = Unit.Footprint;
+		foreach (TileIndex item in footprint)
+		{
+			propsLayer.CreateRubble(item, num);
+		}
+	}
+}
