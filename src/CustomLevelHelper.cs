@@ -7,7 +7,7 @@ public static class CustomLevelHelper {
 		ScenarioStartMessage message = target.GetComponent<ScenarioStartMessage>() ?? target.gameObject.AddComponent<ScenarioStartMessage>();
 		// A newly added component has no message, so a one-page message is built.
 		if(message.message == null) {
-			message.message = MakeOnePageMessage (title, content);
+			message.message = InformationBoxContent.MakeOnePageMessage (title, content);
 		}
 		else {
 			message.message.header = title;
@@ -17,26 +17,12 @@ public static class CustomLevelHelper {
 	public static void SetEndMessage (LevelBehaviours target, string title, string content) {
 		ScenarioEndMessage message = target.GetComponent<ScenarioEndMessage>() ?? target.gameObject.AddComponent<ScenarioEndMessage>();
 		if(message.message == null) {
-			message.message = MakeOnePageMessage (title, content);
+			message.message = InformationBoxContent.MakeOnePageMessage (title, content);
 		}
 		else {
 			message.message.header = title;
 			message.message.pages[0].body = content;
 		}
-	}
-
-	/// <summary>
-	/// Builds a one-page message in memory. HideAndDontSave keeps it out of the hierarchy and stops
-	/// it being saved with the scene.
-	/// </summary>
-	private static InformationBoxContent MakeOnePageMessage (string title, string content) {
-		InformationBoxContent message = UnityEngine.ScriptableObject.CreateInstance<InformationBoxContent>();
-		message.header = title;
-		InformationBoxPage page = new InformationBoxPage();
-		page.body = content;
-		message.pages.Add(page);
-		message.hideFlags = UnityEngine.HideFlags.HideAndDontSave;
-		return message;
 	}
 
 	public static void SetPopulationObjective (LevelBehaviours target, int value) {

@@ -73,7 +73,7 @@ public class InternetSimulator : GameBehaviour
 	/// </summary>
 	private void TransferInternet(InternetSource source, GraphLayer graph)
 	{
-		System.Collections.Generic.IEnumerable<TileIndex> connected = graph.GetConnected(source.Unit.Tile);
+		System.Collections.Generic.IEnumerable<TileIndex> connected = graph.GetConnected(new TileIndex[] { source.Unit.Tile });
 		int num = source.InternetGenerated;
 		internetOverlay.Activate(source.Unit.Footprint);
 		foreach (TileIndex item in connected)

@@ -8,7 +8,7 @@ public class SandboxStartMessage : GameStartBehaviour
 	protected override void OnGameStart()
 	{
 		// Shows only in sandbox games, once, at game start.
-		if (MonoSingleton<Game>.Instance.Setup.SetupType == SetupType.Sandbox)
+		if (MonoSingleton<Game>.Instance.Setup.SetupType == GameSetupType.Sandbox)
 		{
 			MonoSingleton<Game>.Instance.ShowMessage(message, null);
 		}

@@ -1,6 +1,4 @@
 using Badlogic.Csv;
-using Domain.Models.Enums;
-using Domain.Models.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

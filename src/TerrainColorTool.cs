@@ -42,8 +42,21 @@ public class TerrainColorTool : Tool
 		get { return ToolSlope.Any; }
 	}
 
+	/// <summary>
+	/// Blends color into each tile's colour by opacity, then redraws the chunks holding those tiles.
+	/// </summary>
 	public override void Apply (IEnumerable<TileIndex> indices)
 	{
+		HashSet<TerrainChunk> dirtyChunks = new HashSet<TerrainChunk>();
+		foreach (TileIndex tile in indices)
+		{
+			terrainLayer.colorGrid[tile.X, tile.Y] = Color.Lerp(terrainLayer.colorGrid[tile.X, tile.Y], color, opacity);
+			dirtyChunks.Add(terrainLayer.chunks[tile.X / terrainLayer.ChunkSize, tile.Y / terrainLayer.ChunkSize]);
+		}
+		foreach (TerrainChunk chunk in dirtyChunks)
+		{
+			chunk.SetDirty();
+		}
 	}
 
 	/// <summary>

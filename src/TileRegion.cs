@@ -8,7 +8,7 @@ public static class TileRegion
     /// Grows each tile into a square of side 2*amount+1 and unions them; results may fall outside
     /// the city.
     /// </summary>
-    public static IEnumerable<TileIndex> Enlarge(IEnumerable<TileIndex> indices, int amount = 1)
+    public static IEnumerable<TileIndex> Enlarge(this IEnumerable<TileIndex> indices, int amount = 1)
     {
         HashSet<TileIndex> results = new HashSet<TileIndex>();
         foreach(TileIndex index in indices)

@@ -136,7 +136,7 @@ public class ToolManager : MonoBehaviour
 		}
 
 		// Only handle inputs if we are allowed to
-		if((currentTool.View & MonoSingleton<Game>.Instance.View) == View.None) {
+		if((currentTool.View & MonoSingleton<Game>.Instance.View) == CityView.None) {
 			MonoSingleton<Game>.Instance.Selection.gameObject.SetActive(false);
 			return;
 		}

@@ -1,0 +1,6 @@
+public enum BusinessType
+{
+    Shop,
+    Office,
+    Industry,
+}

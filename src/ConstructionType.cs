@@ -1,0 +1,8 @@
+public enum ConstructionType
+{
+    Sand,
+    Mud,
+    Iron,
+    Steel,
+    Diamond,
+}

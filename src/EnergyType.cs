@@ -1,0 +1,6 @@
+public enum EnergyType
+{
+    High,
+    Medium,
+    Low,
+}

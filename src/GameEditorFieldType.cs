@@ -1,0 +1,8 @@
+public enum GameEditorFieldType
+{
+    TextField,
+    TextArea,
+    IntField,
+    SliderField,
+    BoolField,
+}

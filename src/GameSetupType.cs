@@ -1,0 +1,8 @@
+public enum GameSetupType
+{
+    City,
+    Level,
+    Sandbox,
+    Save,
+    Editor,
+}

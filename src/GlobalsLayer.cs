@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Holds the city-wide simulators as GameBehaviours on its own object and starts them once every
+/// layer is initialised; nothing else starts them.
+/// </summary>
+public class GlobalsLayer : CityLayer
+{
+    private bool isLoading;
+    private bool started;
+
+    public override void InitializeLayer(City city, Dictionary<string, object> data)
+    {
+        base.InitializeLayer(city, data);
+        this.isLoading = data != null;
+    }
+
+    /// <summary>
+    /// Started here rather than in InitializeLayer because they register with the Time layer and
+    /// look up other layers. A second Initialize of the city does not start them twice.
+    /// </summary>
+    public override void PostInitializeLayer()
+    {
+        if (this.started)
+        {
+            return;
+        }
+
+        this.started = true;
+        foreach (var behaviour in this.GetComponents<GameBehaviour>())
+        {
+            behaviour.RunOnBehaviourStart(this.isLoading);
+        }
+    }
+
+    /// <summary>
+    /// Saves an empty part so that a loaded city starts its simulators as loading.
+    /// </summary>
+    public override Dictionary<string, object> SaveLayer()
+    {
+        return new Dictionary<string, object>();
+    }
+}

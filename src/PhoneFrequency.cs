@@ -1,0 +1,6 @@
+public enum PhoneFrequency
+{
+    FrequencyA,
+    FrequencyB,
+    FrequencyC,
+}

@@ -1,0 +1,6 @@
+public enum PollutionType
+{
+    Air,
+    Ground,
+    Water,
+}

@@ -1,0 +1,5 @@
+public enum ProfitType
+{
+    Percentage,
+    PerWorker,
+}

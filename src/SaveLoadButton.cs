@@ -1,0 +1,58 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// A load-game row, or the in-game save button. A row (made by LoadGameScreen) shows its save's
+/// title in titleLabel and date in dateLabel; Initialize makes loadButton call Load and, on rows
+/// of the pause screen, overwriteButton call SaveOver, so neither is wired in the scene. The save
+/// button of the pause screen has no row data and its onClick calls SaveNew.
+/// </summary>
+public class SaveLoadButton : BaseSaveLoadButton
+{
+    public Text titleLabel;
+    public Text dateLabel;
+    public Button loadButton;
+    public Button overwriteButton;
+
+    private SaveData saveData;
+
+    public void Initialize(SaveData saveData)
+    {
+        saveData = saveData;
+        titleLabel.text = saveData.Title;
+        dateLabel.text = saveData.Date.ToString();
+
+        if (loadButton != null)
+        {
+            loadButton.onClick.AddListener(Load);
+        }
+        if (overwriteButton != null)
+        {
+            overwriteButton.onClick.AddListener(SaveOver);
+        }
+    }
+
+    public void Load()
+    {
+        LoadGame(saveData);
+    }
+
+    public void SaveNew()
+    {
+        CreateSavesFolder();
+        SaveGame(null);
+    }
+
+    public void SaveOver()
+    {
+        CreateSavesFolder();
+        SaveGame(saveData.path);
+    }
+
+    // SaveData.Save writes into persistentDataPath/Saves without creating it.
+    private void CreateSavesFolder()
+    {
+        Directory.CreateDirectory(Application.persistentDataPath + "/Saves");
+    }
+}

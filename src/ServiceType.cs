@@ -1,0 +1,7 @@
+public enum ServiceType
+{
+    Education,
+    FireMen,
+    Health,
+    Police,
+}

@@ -1,0 +1,6 @@
+public enum ToolOnInvalid
+{
+    None,
+    Cancel,
+    Prune,
+}

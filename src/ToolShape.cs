@@ -1,0 +1,11 @@
+public enum ToolShape
+{
+    Pixel,
+    Brush,
+    Line,
+    Rectangle,
+    FixedRectangle,
+    FixedRectangleWithCircle,
+    Path,
+    Ignore,
+}

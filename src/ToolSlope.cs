@@ -1,0 +1,6 @@
+public enum ToolSlope
+{
+    Any,
+    Slight,
+    Flat,
+}

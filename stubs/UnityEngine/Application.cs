@@ -1,0 +1,226 @@
+// Stand-in for the Unity engine (Application, Time, Debug, Screen, PlayerPrefs): host-set state and logging to stderr.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+
+namespace UnityEngine
+{
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public enum LogType { Error, Assert, Warning, Log, Exception }
+
+    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, LinuxPlayer = 13 }
+
+    public static class Application
+    {
+        public static string persistentDataPath = Path.Combine(Environment.CurrentDirectory, "data");
+        public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static bool isPlaying { get { return true; } }
+        public static bool isEditor { get { return false; } }
+        public static bool isMobilePlatform { get { return false; } }
+        public static string version { get { return "1.0"; } }
+        public static string productName { get { return "Game"; } }
+        public static string dataPath { get { return AppContext.BaseDirectory; } }
+        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static int targetFrameRate = -1;
+        public static bool runInBackground;
+
+        /// <summary>Set by Quit(); the host ends its loop when it sees it.</summary>
+        public static bool QuitRequested;
+
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type) { logMessageReceived?.Invoke(condition, stackTrace, type); }
+
+        internal static void ClearLogHandlers() { logMessageReceived = null; }
+
+        public static void Quit()
+        {
+            if (QuitRequested) return;
+            QuitRequested = true;
+            foreach (MonoBehaviour mb in Engine.behaviours.ToArray())
+                if (!mb.destroyed && mb.owner != null && mb.owner.IsLive) Engine.CallMagic(mb, "OnApplicationQuit");
+        }
+
+        public static void Quit(int exitCode) { Quit(); }
+
+        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
+    }
+
+    public static class Time
+    {
+        internal static double timeValue, unscaledTimeValue;
+        public static float deltaTime { get; internal set; }
+        public static float unscaledDeltaTime { get; internal set; }
+        public static float time { get { return (float)timeValue; } }
+        public static float unscaledTime { get { return (float)unscaledTimeValue; } }
+        public static float timeSinceLevelLoad { get { return (float)(timeValue - levelLoadTime); } }
+        public static float realtimeSinceStartup { get { return (float)unscaledTimeValue; } }
+        public static float fixedDeltaTime = 0.02f;
+        public static float smoothDeltaTime { get { return deltaTime; } }
+        public static float timeScale = 1f;
+        public static int frameCount { get; internal set; }
+        internal static double levelLoadTime;
+
+        internal static void Advance(float step)
+        {
+            frameCount++;
+            unscaledDeltaTime = step;
+            deltaTime = step * timeScale;
+            unscaledTimeValue += step;
+            timeValue += deltaTime;
+        }
+
+        internal static void Reset()
+        {
+            timeValue = unscaledTimeValue = levelLoadTime = 0;
+            deltaTime = unscaledDeltaTime = 0f;
+            frameCount = 0;
+            timeScale = 1f;
+        }
+    }
+
+    public static class Debug
+    {
+        public static bool isDebugBuild { get { return true; } }
+
+        public static void Log(object message) { Write(LogType.Log, "", message); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogWarning(object message) { Write(LogType.Warning, "Warning: ", message); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogError(object message) { Write(LogType.Error, "Error: ", message); }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogException(Exception exception) { Write(LogType.Exception, "Exception: ", exception); }
+        public static void LogException(Exception exception, Object context) { LogException(exception); }
+        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
+        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", ""); }
+        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, "Assertion failed: ", message); }
+        public static void DrawLine(Vector3 start, Vector3 end) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
+        public static void DrawRay(Vector3 start, Vector3 dir) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
+
+        /// <summary>One line on standard error per message.</summary>
+        private static void Write(LogType type, string prefix, object message)
+        {
+            string text = message == null ? "Null" : message is Exception e ? e.ToString() : message.ToString();
+            string line = (prefix + text).Replace("\r", "").Replace("\n", " | ");
+            Console.Error.WriteLine(line);
+            Application.RaiseLog(text, message is Exception ex ? ex.StackTrace ?? "" : "", type);
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1280;
+        public static int height { get; private set; } = 720;
+        public static bool fullScreen;
+        public static float dpi { get { return 96f; } }
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            fullScreen = fullscreen;
+        }
+    }
+
+    /// <summary>Key/value store persisted as a text file in Application.persistentDataPath (reloaded when that path changes).</summary>
+    public static class PlayerPrefs
+    {
+        private const string FileName = "playerprefs.txt";
+        private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        private static string loadedFrom;
+
+        private static string FilePath { get { return Path.Combine(Application.persistentDataPath, FileName); } }
+
+        private static void EnsureLoaded()
+        {
+            if (loadedFrom == Application.persistentDataPath) return;
+            loadedFrom = Application.persistentDataPath;
+            values.Clear();
+            if (!File.Exists(FilePath)) return;
+            foreach (string line in File.ReadAllLines(FilePath))
+            {
+                string[] parts = line.Split('\t');
+                if (parts.Length != 3) continue;
+                string key = Unescape(parts[0]), raw = Unescape(parts[2]);
+                switch (parts[1])
+                {
+                    case "i": if (int.TryParse(raw, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i)) values[key] = i; break;
+                    case "f": if (float.TryParse(raw, NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) values[key] = f; break;
+                    default: values[key] = raw; break;
+                }
+            }
+        }
+
+        private static string Escape(string s) { return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r"); }
+
+        private static string Unescape(string s)
+        {
+            var sb = new StringBuilder();
+            for (int i = 0; i < s.Length; i++)
+            {
+                if (s[i] != '\\' || i + 1 >= s.Length) { sb.Append(s[i]); continue; }
+                char c = s[++i];
+                sb.Append(c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c);
+            }
+            return sb.ToString();
+        }
+
+        public static void Save()
+        {
+            EnsureLoaded();
+            Directory.CreateDirectory(Application.persistentDataPath);
+            var lines = values.Select(kv =>
+            {
+                string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
+                string raw = Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+                return Escape(kv.Key) + "\t" + type + "\t" + Escape(raw);
+            });
+            File.WriteAllLines(FilePath, lines);
+        }
+
+        private static void Set(string key, object value)
+        {
+            EnsureLoaded();
+            values[key] = value;
+            Save();
+        }
+
+        public static void SetInt(string key, int value) { Set(key, value); }
+        public static void SetFloat(string key, float value) { Set(key, value); }
+        public static void SetString(string key, string value) { Set(key, value ?? ""); }
+
+        public static int GetInt(string key) { return GetInt(key, 0); }
+        public static int GetInt(string key, int defaultValue) { EnsureLoaded(); return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
+        public static float GetFloat(string key) { return GetFloat(key, 0f); }
+        public static float GetFloat(string key, float defaultValue) { EnsureLoaded(); return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
+        public static string GetString(string key) { return GetString(key, ""); }
+        public static string GetString(string key, string defaultValue) { EnsureLoaded(); return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
+        public static bool HasKey(string key) { EnsureLoaded(); return values.ContainsKey(key); }
+
+        public static void DeleteKey(string key)
+        {
+            EnsureLoaded();
+            if (values.Remove(key)) Save();
+        }
+
+        public static void DeleteAll()
+        {
+            EnsureLoaded();
+            values.Clear();
+            Save();
+        }
+
+        /// <summary>Forgets the cached values so the next access reads the file again.</summary>
+        internal static void Unload() { loadedFrom = null; values.Clear(); }
+    }
+}

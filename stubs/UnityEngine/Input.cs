@@ -1,0 +1,107 @@
+// Stand-in for the Unity engine (UnityEngine.Input, KeyCode): keys and mouse set by the host, cleared each frame.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
+        Exclaim = 33, DoubleQuote = 34, Hash = 35, Dollar = 36, Ampersand = 38, Quote = 39, LeftParen = 40, RightParen = 41,
+        Asterisk = 42, Plus = 43, Comma = 44, Minus = 45, Period = 46, Slash = 47,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        Colon = 58, Semicolon = 59, Less = 60, Equals = 61, Greater = 62, Question = 63, At = 64,
+        LeftBracket = 91, Backslash = 92, RightBracket = 93, Caret = 94, Underscore = 95, BackQuote = 96,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete = 127,
+        Keypad0 = 256, Keypad1, Keypad2, Keypad3, Keypad4, Keypad5, Keypad6, Keypad7, Keypad8, Keypad9,
+        KeypadPeriod = 266, KeypadDivide = 267, KeypadMultiply = 268, KeypadMinus = 269, KeypadPlus = 270, KeypadEnter = 271, KeypadEquals = 272,
+        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        Insert = 277, Home = 278, End = 279, PageUp = 280, PageDown = 281,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12, F13, F14, F15,
+        Numlock = 300, CapsLock = 301, ScrollLock = 302, RightShift = 303, LeftShift = 304,
+        RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308, RightCommand = 309, LeftCommand = 310,
+        Mouse0 = 323, Mouse1, Mouse2, Mouse3, Mouse4, Mouse5, Mouse6
+    }
+
+    public static class Input
+    {
+        private static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
+        private static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
+        private static readonly bool[] buttonsHeld = new bool[3];
+        private static readonly bool[] buttonsDown = new bool[3];
+        private static readonly bool[] buttonsUp = new bool[3];
+        private static readonly HashSet<KeyCode> pressedOnly = new HashSet<KeyCode>();
+
+        public static Vector3 mousePosition { get; private set; }
+        public static Vector2 mouseScrollDelta { get; private set; }
+        public static string inputString { get; private set; } = "";
+
+        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key) || (IsMouse(key, out int b) && buttonsDown[b]); }
+        public static bool GetKey(KeyCode key) { return keysHeld.Contains(key) || (IsMouse(key, out int b) && buttonsHeld[b]); }
+        public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key) || (IsMouse(key, out int b) && buttonsUp[b]); }
+        public static bool GetMouseButtonDown(int button) { return button >= 0 && button < 3 && buttonsDown[button]; }
+        public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && buttonsHeld[button]; }
+        public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && buttonsUp[button]; }
+        public static bool anyKeyDown { get { return keysDown.Count > 0 || buttonsDown.Any(b => b); } }
+        public static bool anyKey { get { return keysHeld.Count > 0 || buttonsHeld.Any(b => b); } }
+        public static float GetAxis(string axisName) { return 0f; }
+        public static float GetAxisRaw(string axisName) { return 0f; }
+
+        private static bool IsMouse(KeyCode key, out int button)
+        {
+            button = key - KeyCode.Mouse0;
+            return button >= 0 && button < 3;
+        }
+
+        // ---- host side ----
+
+        public static void SetMousePosition(Vector3 position) { mousePosition = position; }
+        public static void SetMouseScroll(Vector2 delta) { mouseScrollDelta = delta; }
+        public static void SetInputString(string text) { inputString = text ?? ""; }
+
+        /// <summary>The key goes down this frame and up again after it.</summary>
+        public static void PressKey(KeyCode key)
+        {
+            keysDown.Add(key);
+            if (keysHeld.Add(key)) pressedOnly.Add(key);
+        }
+
+        /// <summary>Holds or releases a key over frames (down/up in the frame of the change).</summary>
+        public static void SetKey(KeyCode key, bool held)
+        {
+            pressedOnly.Remove(key);
+            if (held && keysHeld.Add(key)) keysDown.Add(key);
+            else if (!held && keysHeld.Remove(key)) keysUp.Add(key);
+        }
+
+        public static void SetMouseButton(int button, bool held)
+        {
+            if (button < 0 || button >= 3) return;
+            if (held && !buttonsHeld[button]) buttonsDown[button] = true;
+            if (!held && buttonsHeld[button]) buttonsUp[button] = true;
+            buttonsHeld[button] = held;
+        }
+
+        /// <summary>Called by the frame loop after each frame.</summary>
+        internal static void EndFrame()
+        {
+            keysDown.Clear();
+            keysUp.Clear();
+            foreach (KeyCode k in pressedOnly) keysHeld.Remove(k);
+            pressedOnly.Clear();
+            for (int i = 0; i < 3; i++) buttonsDown[i] = buttonsUp[i] = false;
+            mouseScrollDelta = Vector2.zero;
+            inputString = "";
+        }
+
+        internal static void Reset()
+        {
+            EndFrame();
+            keysHeld.Clear();
+            for (int i = 0; i < 3; i++) buttonsHeld[i] = false;
+            mousePosition = Vector3.zero;
+        }
+    }
+}

@@ -1,0 +1,447 @@
+// Stand-in for the Unity engine (UnityEngine.UI): graphics that hold text and colour, and the selectables the host presses.
+using System;
+using System.Linq;
+using System.Text;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+
+    public sealed class Font : Object
+    {
+        public Font() { }
+        public Font(string name) { this.name = name; }
+        public int fontSize = 14;
+    }
+}
+
+namespace UnityEngine.UI
+{
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class Graphic : UIBehaviour
+    {
+        [SerializeField] private Color m_Color = Color.white;
+        public Material material;
+        public bool raycastTarget = true;
+
+        public virtual Color color { get { return m_Color; } set { m_Color = value; } }
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
+        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
+        public void SetAllDirty() { }
+        public void SetVerticesDirty() { }
+        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { m_Color.a = alpha; }
+        public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { m_Color = targetColor; }
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+        public bool maskable = true;
+    }
+
+    public class Text : MaskableGraphic
+    {
+        [SerializeField] protected string m_Text = "";
+        public Font font;
+        public int fontSize = 14;
+        public FontStyle fontStyle;
+        public TextAnchor alignment = TextAnchor.UpperLeft;
+        public bool supportRichText = true;
+        public bool resizeTextForBestFit;
+        public float lineSpacing = 1f;
+        public HorizontalWrapMode horizontalOverflow;
+        public VerticalWrapMode verticalOverflow;
+
+        public virtual string text
+        {
+            get { return m_Text; }
+            set { m_Text = value ?? ""; }
+        }
+
+        public float preferredWidth { get { return m_Text.Length * fontSize * 0.5f; } }
+        public float preferredHeight { get { return (m_Text.Count(c => c == '\n') + 1) * fontSize * lineSpacing; } }
+    }
+
+    public enum HorizontalWrapMode { Wrap, Overflow }
+    public enum VerticalWrapMode { Truncate, Overflow }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+
+        [SerializeField] private Sprite m_Sprite;
+        public Type type;
+        public FillMethod fillMethod = FillMethod.Radial360;
+        public bool preserveAspect;
+        public bool fillClockwise = true;
+        public int fillOrigin;
+        [SerializeField] private float m_FillAmount = 1f;
+
+        public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+        public Sprite overrideSprite { get { return m_Sprite; } set { m_Sprite = value; } }
+        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
+        public void SetNativeSize() { }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture;
+        public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
+    }
+
+    [Serializable]
+    public struct ColorBlock
+    {
+        public Color normalColor, highlightedColor, pressedColor, selectedColor, disabledColor;
+        public float colorMultiplier, fadeDuration;
+
+        public static ColorBlock defaultColorBlock
+        {
+            get
+            {
+                return new ColorBlock
+                {
+                    normalColor = new Color(1f, 1f, 1f, 1f),
+                    highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
+                    pressedColor = new Color(0.784313738f, 0.784313738f, 0.784313738f, 1f),
+                    selectedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
+                    disabledColor = new Color(0.784313738f, 0.784313738f, 0.784313738f, 0.5019608f),
+                    colorMultiplier = 1f,
+                    fadeDuration = 0.1f
+                };
+            }
+        }
+    }
+
+    public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, ISelectHandler, IDeselectHandler
+    {
+        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+
+        [SerializeField] private bool m_Interactable = true;
+        public ColorBlock colors = ColorBlock.defaultColorBlock;
+        public Transition transition = Transition.ColorTint;
+        public Graphic targetGraphic;
+        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
+
+        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+
+        /// <summary>Interactable and not blocked by a CanvasGroup above it.</summary>
+        public virtual bool IsInteractable()
+        {
+            if (!m_Interactable) return false;
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                foreach (CanvasGroup g in t.GetComponents<CanvasGroup>())
+                {
+                    if (!g.enabled) continue;
+                    if (!g.interactable) return false;
+                    if (g.ignoreParentGroups) return true;
+                }
+            }
+            return true;
+        }
+
+        public bool isPointerInside { get; private set; }
+        public bool isPointerDown { get; private set; }
+        public bool hasSelection { get; private set; }
+
+        public virtual void Select()
+        {
+            if (EventSystem.current == null || EventSystem.current.alreadySelecting) return;
+            EventSystem.current.SetSelectedGameObject(gameObject);
+        }
+
+        public virtual void OnPointerEnter(PointerEventData eventData) { isPointerInside = true; }
+        public virtual void OnPointerExit(PointerEventData eventData) { isPointerInside = false; }
+        public virtual void OnPointerDown(PointerEventData eventData) { isPointerDown = true; if (IsInteractable()) Select(); }
+        public virtual void OnPointerUp(PointerEventData eventData) { isPointerDown = false; }
+        public virtual void OnSelect(BaseEventData eventData) { hasSelection = true; }
+        public virtual void OnDeselect(BaseEventData eventData) { hasSelection = false; }
+    }
+
+    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent { }
+
+        [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+
+        private void Press()
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            m_OnClick.Invoke();
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            Press();
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData) { Press(); }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        public bool allowSwitchOff;
+        public bool AnyTogglesOn() { return FindObjectsOfType<Toggle>().Any(t => t.group == this && t.isOn); }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        [SerializeField] private bool m_IsOn;
+        [SerializeField] private ToggleGroup m_Group;
+        public Graphic graphic;
+        public ToggleEvent onValueChanged = new ToggleEvent();
+
+        public ToggleGroup group { get { return m_Group; } set { m_Group = value; } }
+
+        public bool isOn
+        {
+            get { return m_IsOn; }
+            set { Set(value, true); }
+        }
+
+        public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
+
+        private void Set(bool value, bool notify)
+        {
+            if (m_IsOn == value) return;
+            if (value && m_Group != null)
+                foreach (Toggle other in FindObjectsOfType<Toggle>().Where(t => t != this && t.m_Group == m_Group && t.m_IsOn))
+                    other.isOn = false;
+            m_IsOn = value;
+            if (graphic != null) graphic.enabled = value;
+            if (notify) onValueChanged.Invoke(value);
+        }
+
+        private void InternalToggle()
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            if (m_IsOn && m_Group != null && !m_Group.allowSwitchOff) return;
+            isOn = !isOn;
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            InternalToggle();
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData) { InternalToggle(); }
+    }
+
+    public class Slider : Selectable
+    {
+        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+
+        [Serializable]
+        public class SliderEvent : UnityEvent<float> { }
+
+        [SerializeField] private float m_MinValue;
+        [SerializeField] private float m_MaxValue = 1f;
+        [SerializeField] private bool m_WholeNumbers;
+        [SerializeField] protected float m_Value;
+        public Direction direction;
+        public RectTransform fillRect, handleRect;
+        public SliderEvent onValueChanged = new SliderEvent();
+
+        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
+        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
+        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
+
+        public virtual float value
+        {
+            get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
+            set { Set(value, true); }
+        }
+
+        public float normalizedValue
+        {
+            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
+            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
+        }
+
+        public void SetValueWithoutNotify(float input) { Set(input, false); }
+
+        protected virtual void Set(float input, bool sendCallback)
+        {
+            float v = Mathf.Clamp(input, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
+            if (m_WholeNumbers) v = Mathf.Round(v);
+            if (m_Value == v) return;
+            m_Value = v;
+            if (sendCallback) onValueChanged.Invoke(v);
+        }
+    }
+
+    public class InputField : Selectable, ISubmitHandler, IPointerClickHandler
+    {
+        public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
+        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
+        public enum InputType { Standard, AutoCorrect, Password }
+
+        [Serializable]
+        public class SubmitEvent : UnityEvent<string> { }
+
+        [Serializable]
+        public class OnChangeEvent : UnityEvent<string> { }
+
+        [SerializeField] protected string m_Text = "";
+        [SerializeField] private CharacterValidation m_CharacterValidation;
+        [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
+        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+        public Text textComponent;
+        public Graphic placeholder;
+        public int characterLimit;
+        public bool readOnly;
+        public LineType lineType;
+        public ContentType contentType;
+        public InputType inputType;
+        public int caretPosition;
+
+        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
+        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public CharacterValidation characterValidation { get { return m_CharacterValidation; } set { m_CharacterValidation = value; } }
+        public bool isFocused { get; private set; }
+        public bool multiLine { get { return lineType != LineType.SingleLine; } }
+
+        public string text
+        {
+            get { return m_Text; }
+            set { SetText(value, true); }
+        }
+
+        public void SetTextWithoutNotify(string input) { SetText(input, false); }
+
+        private void SetText(string value, bool sendCallback)
+        {
+            string v = Validate(value ?? "");
+            if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
+            if (m_Text == v) return;
+            m_Text = v;
+            if (textComponent != null) textComponent.text = v;
+            if (sendCallback) m_OnValueChanged.Invoke(v);
+        }
+
+        /// <summary>Drops the characters the validation refuses, as typing them would.</summary>
+        private string Validate(string input)
+        {
+            if (m_CharacterValidation == CharacterValidation.None) return input;
+            var sb = new StringBuilder();
+            foreach (char c in input)
+            {
+                string s = sb.ToString();
+                bool ok;
+                switch (m_CharacterValidation)
+                {
+                    case CharacterValidation.Integer: ok = char.IsDigit(c) || (c == '-' && s.Length == 0); break;
+                    case CharacterValidation.Decimal: ok = char.IsDigit(c) || (c == '-' && s.Length == 0) || ((c == '.' || c == ',') && !s.Contains('.') && !s.Contains(',')); break;
+                    case CharacterValidation.Alphanumeric: ok = char.IsLetterOrDigit(c) && c < 128; break;
+                    case CharacterValidation.Name: ok = char.IsLetter(c) || (c == ' ' && s.Length > 0 && s[s.Length - 1] != ' ') || c == '\''; break;
+                    case CharacterValidation.EmailAddress: ok = char.IsLetterOrDigit(c) || "@.!#$%&'*+-/=?^_`{|}~".IndexOf(c) >= 0 && !(c == '@' && s.Contains('@')); break;
+                    default: ok = true; break;
+                }
+                if (ok) sb.Append(c);
+            }
+            return sb.ToString();
+        }
+
+        public void ActivateInputField()
+        {
+            if (readOnly || !IsActive() || !IsInteractable()) return;
+            isFocused = true;
+        }
+
+        public void DeactivateInputField()
+        {
+            if (!isFocused) return;
+            isFocused = false;
+            m_OnEndEdit.Invoke(m_Text);
+        }
+
+        public override void Select()
+        {
+            base.Select();
+            ActivateInputField();
+        }
+
+        public override void OnDeselect(BaseEventData eventData)
+        {
+            DeactivateInputField();
+            base.OnDeselect(eventData);
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData) { ActivateInputField(); }
+        public virtual void OnSubmit(BaseEventData eventData) { ActivateInputField(); }
+
+        public void ForceLabelUpdate() { if (textComponent != null) textComponent.text = m_Text; }
+
+        protected override void OnDisable()
+        {
+            isFocused = false;
+            base.OnDisable();
+        }
+    }
+
+    public class ScrollRect : UIBehaviour
+    {
+        [Serializable]
+        public class ScrollRectEvent : UnityEvent<Vector2> { }
+
+        public RectTransform content;
+        public RectTransform viewport;
+        public bool horizontal = true;
+        public bool vertical = true;
+        public float scrollSensitivity = 1f;
+        public ScrollRectEvent onValueChanged = new ScrollRectEvent();
+        [SerializeField] private Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
+
+        public Vector2 normalizedPosition
+        {
+            get { return m_NormalizedPosition; }
+            set
+            {
+                Vector2 v = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y));
+                if (v == m_NormalizedPosition) return;
+                m_NormalizedPosition = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+
+        public float horizontalNormalizedPosition
+        {
+            get { return m_NormalizedPosition.x; }
+            set { normalizedPosition = new Vector2(value, m_NormalizedPosition.y); }
+        }
+
+        public float verticalNormalizedPosition
+        {
+            get { return m_NormalizedPosition.y; }
+            set { normalizedPosition = new Vector2(m_NormalizedPosition.x, value); }
+        }
+
+        public Vector2 velocity;
+        public void StopMovement() { velocity = Vector2.zero; }
+    }
+
+    public class LayoutElement : UIBehaviour
+    {
+        public bool ignoreLayout;
+        public float minWidth = -1f, minHeight = -1f, preferredWidth = -1f, preferredHeight = -1f, flexibleWidth = -1f, flexibleHeight = -1f;
+    }
+
+    public static class LayoutRebuilder
+    {
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
+        public static void MarkLayoutForRebuild(RectTransform rect) { }
+    }
+}
