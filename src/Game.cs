@@ -198,7 +198,11 @@ public class Game : MonoSingleton<Game>
     private void Start()
     {
         // A Game scene loaded without Game.Play gets a sandbox of the setup's default size and budget.
-        this.setup = GameSetup.Current ?? GameSetup.ForSandbox(null, 128, false, 500000);
+        if (GameSetup.Current == null)
+        {
+            GameSetup.Current = GameSetup.ForSandbox(null, 128, false, 500000);
+        }
+        this.setup = GameSetup.Current;
 
         if (this.setup.CityData != null)
         {

@@ -19,7 +19,7 @@ public class SaveLoadButton : BaseSaveLoadButton
 
     public void Initialize(SaveData saveData)
     {
-        saveData = saveData;
+        this.saveData = saveData;
         titleLabel.text = saveData.Title;
         dateLabel.text = saveData.Date.ToString();
 

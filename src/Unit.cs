@@ -204,7 +204,7 @@ public class Unit : MonoBehaviour
             }
         }
 
-        Destroy(gameObject);
+        UnityEngine.Object.Destroy(gameObject);
     }
 
     public bool HasProblem(string id)
