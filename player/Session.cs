@@ -252,6 +252,7 @@ public class Session
             return "no input field: " + path + "\n";
         }
         field.ActivateInputField();
+        Host.Frame(Step);
         field.text = text;
         field.DeactivateInputField();
         Host.Frame(Step);

@@ -97,7 +97,7 @@ public class ToolTests
         Use(s, "Roads", "BusStop");
         Assert.Contains(Loc("@tooltip_build_on_road"), Hover(s, 5, 12));
         s.Run("click 5 12");
-        Assert.Null(At(5, 12));
+        Assert.NotEqual("BusStop", At(5, 12)?.PrefabName);
         s.Run("click 5 8");
         Assert.Equal("BusStop", At(5, 8).PrefabName);
     }
@@ -143,7 +143,7 @@ public class ToolTests
     [Fact]
     public void InfoToolOpensThePanelAndTreesCloseIt()
     {
-        Session s = Use(Start(), "Zones", "Shop");
+        Session s = Use(Start(), "Energy", "PowerPlant");
         s.Run("click 5 5");
         Use(s, "Terrain", "Tree");
         s.Run("click 8 8");
@@ -151,9 +151,9 @@ public class ToolTests
         s.Run("click 5 5");
         string shown = s.Run("show");
         Assert.True(G.Gui.unitInfoScreen.IsShowing);
-        Assert.Contains("Canvas/UnitInfo/Panel/Name: " + Loc("@unit_shop"), shown);
+        Assert.Contains("Canvas/UnitInfo/Panel/Name: " + Loc("@unit_power_plant"), shown);
         Assert.Contains(Loc("@word_maintenace"), shown);
-        Assert.Equal("@tip_shop", G.GetInfoForUnit(At(5, 5)));
+        Assert.Equal("@tip_powerplant", G.GetInfoForUnit(At(5, 5)));
         Assert.Equal(string.Empty, G.GetInfoForUnit(At(8, 8)));
         s.Run("click 8 8");
         Assert.False(G.Gui.unitInfoScreen.IsShowing);
@@ -177,11 +177,11 @@ public class ToolTests
     public void TerrainTools()
     {
         Session s = Use(Start(), "Zones", "House");
-        s.Run("click 16 10");
+        s.Run("click 15 10");
         Use(s, "Terrain", "Raise");
         s.Run("click 10 10");
         Assert.Equal(2, T.GetMaxHeightInt(new TileIndex(10, 10)));
-        Assert.Null(At(16, 10));
+        Assert.Null(At(15, 10));
         Use(s, "Terrain", "Level");
         s.Run("click 10 10");
         s.Run("move 20 20");

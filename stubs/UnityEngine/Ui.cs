@@ -355,14 +355,23 @@ namespace UnityEngine.UI
             return sb.ToString();
         }
 
+        private bool activateNextFrame;
+
+        /// <summary>As in Unity, the field takes the focus on the next frame.</summary>
         public void ActivateInputField()
         {
             if (readOnly || !IsActive() || !IsInteractable()) return;
-            isFocused = true;
+            activateNextFrame = true;
+        }
+
+        private void LateUpdate()
+        {
+            if (activateNextFrame) { activateNextFrame = false; isFocused = true; }
         }
 
         public void DeactivateInputField()
         {
+            activateNextFrame = false;
             if (!isFocused) return;
             isFocused = false;
             m_OnEndEdit.Invoke(m_Text);
