@@ -288,6 +288,7 @@ public static class MenuBuilder
         Ui.Set(rating, "ratingLabel", Ui.Label(rating.transform, "Total", string.Empty));
         Ui.Set(rating, "upVoted", Ui.Label(rating.transform, "Up", "+").gameObject);
         Ui.Set(rating, "downVoted", Ui.Label(rating.transform, "Down", "-").gameObject);
+        Ui.Set(item, "ratingWidget", rating);
         Ui.Set(item, "playButton", Ui.Button(t, "Play", "@word_play"));
         Ui.Set(item, "editButton", Ui.Button(t, "Edit", "@word_edit"));
         return item;

@@ -242,6 +242,7 @@ public class Game : MonoSingleton<Game>
             memento = this.setup.Level.toolMemento;
         }
         this.gui.SetTitle(this.city.Title);
+        MonoSingleton<ScreenFader>.Instance.FadeIn();
         this.isPlaying = true;
         this.gui.Initialize(memento);
         if (behaviours != null && this.setup.SetupType == GameSetupType.Editor)

@@ -45,11 +45,12 @@ public abstract class Objective : GameBehaviour, SerializableGameBehaviour
     }
 
     /// <summary>
-    /// The localized label with MessageParameters put in its {0}, {1}... places.
+    /// The localized label with MessageParameters put in its {0}, {1}... places; empty without a
+    /// label.
     /// </summary>
     public string Text
     {
-        get { return string.Format(MonoSingleton<StringTable>.Instance.Localize(this.ObjectiveLabel), this.MessageParameters); }
+        get { return string.Format(MonoSingleton<StringTable>.Instance.Localize(this.ObjectiveLabel ?? string.Empty), this.MessageParameters); }
     }
 
     protected virtual object[] MessageParameters

@@ -145,8 +145,7 @@ public class ToolTests
     {
         Session s = Use(Start(), "Energy", "PowerPlant");
         s.Run("click 5 5");
-        Use(s, "Terrain", "Tree");
-        s.Run("click 8 8");
+        L<UnitsLayer>("Units").CreateUnit(Assets.Rubble, new TileIndex(8, 8), 0);
         Use(s, "Info");
         s.Run("click 5 5");
         string shown = s.Run("show");
@@ -183,10 +182,8 @@ public class ToolTests
         Assert.Equal(2, T.GetMaxHeightInt(new TileIndex(10, 10)));
         Assert.Null(At(15, 10));
         Use(s, "Terrain", "Level");
-        s.Run("click 10 10");
-        s.Run("move 20 20");
-        s.Run("click 20 20");
-        Assert.Equal(2, T.GetMaxHeightInt(new TileIndex(20, 20)));
+        s.Run("drag 10 10 20 10");
+        Assert.Equal(2, T.GetMaxHeightInt(new TileIndex(20, 10)));
         Color before = T.colorGrid[3, 3];
         Use(s, "Terrain", "Paint");
         s.Run("click 3 3");

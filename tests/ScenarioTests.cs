@@ -1,0 +1,265 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class ScenarioTests
+{
+    private const string Rules = "Canvas/LevelBehaviours/Panel/";
+    private const string Common = Rules + "Rules/Content/Rule(Clone)/Fields/";
+
+    private static City C => Game.Instance.City;
+
+    private static UnitsLayer Units => C.GetLayer<UnitsLayer>("Units");
+
+    private static Unit Build(string prefab, int x, int y) => Units.CreateUnit(prefab, new TileIndex(x, y), 0);
+
+    private static Session Play(string difficulty)
+    {
+        Session s = new Session();
+        s.Run("press Canvas/Main/Scenarios");
+        s.Run("press Canvas/Scenarios/Difficulty/" + difficulty);
+        s.Run("press Canvas/Scenarios/Levels/first");
+        s.Wait(3);
+        return s;
+    }
+
+    /// <summary>
+    /// An objective placed under the city and started, as Game starts a level's behaviours.
+    /// </summary>
+    private static T Add<T>(Action<T> set) where T : Objective
+    {
+        GameObject go = new GameObject(typeof(T).Name);
+        go.transform.SetParent(C.transform, false);
+        T objective = go.AddComponent<T>();
+        set(objective);
+        objective.RunOnBehaviourStart(false);
+        return objective;
+    }
+
+    private static void Set(object target, string field, object value)
+    {
+        target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+    }
+
+    /// <summary>
+    /// Houses with their people; the count reaches City.Population at the next recount.
+    /// </summary>
+    private static void People(Session s, int houses, int each)
+    {
+        Residence[] homes = Enumerable.Range(0, houses).Select(i => Build("House", 2 * i + 1, 1).GetComponent<Residence>()).ToArray();
+        s.Wait(0.1f);
+        foreach (Residence home in homes)
+        {
+            home.Population = each;
+        }
+    }
+
+    [Fact]
+    public void PlayAScenarioToItsEnd()
+    {
+        Session s = Play("Easy");
+        string shown = s.Run("show");
+        Assert.Contains("Canvas/Message/Body: Grow the valley to 50 people. You get extra money.", shown);
+        Assert.Contains("Canvas/Hud/Objectives/PopulationObjective: [ ] Reach a population of 50 (0 now)", shown);
+        s.Run("press Canvas/Message/Next");
+        Assert.Equal(40000, C.Money);
+
+        People(s, 8, 10);
+        s.Wait(15);
+        shown = s.Run("show");
+        Assert.Contains("Canvas/Message/Header: Congratulations!", shown);
+        Assert.Contains("PopulationObjective: [x]", shown);
+        Assert.Equal(1, PlayerPrefs.GetInt("Cleared_first"));
+        string save = SaveData.CreateFromLevel("first", null, "Won", GameDifficulty.Easy, C.Save()).Serialize();
+        s.Run("press Canvas/Message/Next");
+        s.Run("press Canvas/EndMenu/Menu");
+        s.Wait(3);
+        s.Run("press Canvas/Main/Scenarios");
+        Assert.Contains("Canvas/Scenarios/Levels/first/Cleared", s.Run("show"));
+
+        Game.Play(GameSetup.ForSaveData(SaveData.LoadFromJson(save)));
+        s.Wait(20);
+        shown = s.Run("show");
+        Assert.Contains("PopulationObjective: [x]", shown);
+        Assert.DoesNotContain("Canvas/Message", shown);
+    }
+
+    [Fact]
+    public void HardScenarioKeepsTheLevelMoney()
+    {
+        Session s = Play("Hard");
+        Assert.Contains("Canvas/Message/Body: Grow the valley to 50 people with little money.", s.Run("show"));
+        Assert.Equal(20000, C.Money);
+    }
+
+    [Fact]
+    public void EditorLevelRulesAreEditedAndSaved()
+    {
+        Session s = new Session();
+        s.Run("press Canvas/Main/Editor");
+        s.Wait(2);
+        Assert.Equal(GameSetupType.Editor, Game.Instance.Setup.SetupType);
+        Assert.True(Game.Instance.Setup.IsUnlimitedMoney);
+        s.Run("press Canvas/Rules");
+        string shown = s.Run("show");
+        foreach (string field in new[] { "BoolField(Clone)/Label: Public", "TextField(Clone)/Input: Robin", "TextArea(Clone)/Label: Description", "IntField(Clone)/Input: 50000", "TextArea(Clone)/Label: Welcome text", "TextArea(Clone)/Label: Congratulations text" })
+        {
+            Assert.Contains(Common + field, shown);
+        }
+        s.Run("type " + Common + "TextField(Clone)/Input Harbour");
+        s.Run("press " + Common + "BoolField(Clone)/Toggle");
+        Assert.Contains("Canvas/Hud/Title: Harbour", s.Run("show"));
+        Assert.True(C.IsPublic);
+
+        foreach (string rule in new[] { "DecoratorMoneyObjective", "DecoratorEnergyObjective", "DecoratorPopulationObjective" })
+        {
+            s.Run("press " + Rules + "NewRules/" + rule);
+        }
+        Assert.DoesNotContain("NewRules/DecoratorMoneyObjective", s.Run("show"));
+        Transform[] sections = Session.Find(Rules + "Rules/Content").transform.Cast<Transform>().ToArray();
+        InputField value = sections[1].GetComponentInChildren<InputField>();
+        value.text = "1234";
+        value.onEndEdit.Invoke("1234");
+        sections[2].GetComponentInChildren<Slider>().value = 40;
+        sections[3].GetComponentsInChildren<Button>().Single(b => b.name == "Remove").onClick.Invoke();
+        s.Wait(0.1f);
+        Assert.Null(C.GetComponentInChildren<DecoratorPopulationObjective>());
+        Assert.Contains("NewRules/DecoratorPopulationObjective", s.Run("show"));
+
+        s.Run("press Canvas/LevelBehaviours/Save");
+        string file = Directory.GetFiles(Path.Combine(Application.persistentDataPath, "CustomLevels")).Single();
+        Game.Play(GameSetup.ForEditorLoad(SaveData.LoadFromFile(file), string.Empty));
+        s.Wait(3);
+        Assert.Equal("Harbour", C.Title);
+        Assert.Equal(1234, C.GetComponentInChildren<DecoratorMoneyObjective>().Value);
+        Assert.Equal(40, C.GetComponentInChildren<DecoratorEnergyObjective>().Target);
+        Assert.Null(C.GetComponentInChildren<DecoratorPopulationObjective>());
+    }
+
+    [Fact]
+    public void MoneyIncomePopulationAndServiceObjectivesFollowTheCity()
+    {
+        Session s = new Session().StartSandbox(budget: 1000);
+        MoneyObjective money = Add<MoneyObjective>(o => o.Value = 5000);
+        MoneyObjective income = Add<MoneyObjective>(o => o.UseIncome = true);
+        PopulationObjective population = Add<PopulationObjective>(o => o.Population = 20);
+        ServiceObjective schools = Add<ServiceObjective>(o => { o.Count = 2; o.ObjectiveLabel = "@education_objective"; });
+        s.Wait(0.1f);
+        Assert.False(money.IsCleared || population.IsCleared || schools.IsCleared);
+
+        C.Money = 6000;
+        C.Income = -5;
+        People(s, 3, 10);
+        Build("School", 10, 10);
+        Build("FireStation", 14, 10);
+        s.Wait(15);
+        Assert.True(money.IsCleared && population.IsCleared);
+        Assert.False(income.IsCleared || schools.IsCleared);
+        Assert.Equal("Build 2 schools (1 built)", schools.Text);
+
+        C.Money = 4999;
+        C.Income = 0;
+        Build("School", 10, 14);
+        s.Wait(8);
+        Assert.False(money.IsCleared);
+        Assert.True(income.IsCleared && schools.IsCleared);
+    }
+
+    [Fact]
+    public void TimeObjectiveCountsTheDaysLeft()
+    {
+        Session s = new Session().StartSandbox();
+        TimeObjective time = Add<TimeObjective>(o => { o.Days = 3; o.ObjectiveLabel = "@time_objective"; });
+        s.Wait(2.5f);
+        Assert.False(time.IsCleared);
+        Assert.Equal("Survive 3 days (1 left)", time.Text);
+        s.Wait(1);
+        Assert.True(time.IsCleared);
+        Assert.Equal(0, C.GetLayer<TimeLayer>("Time").remainingDays);
+    }
+
+    [Fact]
+    public void BusinessWorkersAndBusNetworkQuality()
+    {
+        Session s = new Session().StartSandbox();
+        TerrainLayer terrain = C.GetLayer<TerrainLayer>("Terrain");
+        for (int x = 0; x < C.Size; x++)
+        {
+            for (int y = 0; y < C.Size; y++)
+            {
+                terrain.Plane(new TileIndex(x, y), 1);
+            }
+        }
+        BusinessObjective shops = Add<BusinessObjective>(o => o.Workers = 10);
+        BusinessObjective offices = Add<BusinessObjective>(o => { o.Workers = 1; o.BusinessType = BusinessType.Office; });
+        BusNetworkObjective buses = Add<BusNetworkObjective>(o => o.MinQuality = 1);
+        People(s, 3, 10);
+        Build("Shop", 20, 20);
+        Build("Shop", 22, 20);
+        s.Run("press Canvas/Hud/Groups/Roads");
+        s.Run("press Canvas/Hud/Tools/Road");
+        s.Run("drag 2 8 10 8");
+        s.Run("drag 2 12 10 12");
+        s.Run("press Canvas/Hud/Tools/BusStop");
+        s.Run("click 3 8");
+        s.Wait(22);
+        Assert.True(shops.IsCleared);
+        Assert.False(offices.IsCleared || buses.IsCleared);
+
+        s.Run("click 9 8");
+        s.Wait(8);
+        Assert.True(buses.IsCleared);
+        s.Run("click 5 12");
+        s.Wait(8);
+        Assert.False(buses.IsCleared);
+    }
+
+    [Fact]
+    public void CoverageCountsTheUnitsWithoutTheProblems()
+    {
+        Session s = new Session().StartSandbox();
+        CoverageObjective[] coverage = new CoverageObjective[]
+        {
+            Add<DecoratorEnergyObjective>(o => o.GameBehaviourDefaultInitialize()),
+            Add<DecoratorInternetObjective>(o => o.GameBehaviourDefaultInitialize()),
+            Add<DecoratorPhoneObjective>(o => o.GameBehaviourDefaultInitialize()),
+            Add<DecoratorPollutionObjective>(o => o.GameBehaviourDefaultInitialize()),
+        };
+        s.Wait(20);
+        Assert.All(coverage, o => Assert.False(o.IsCleared));
+        s.Wait(2);
+        Assert.All(coverage, o => Assert.True(o.IsCleared));
+
+        People(s, 2, 5);
+        s.Wait(7);
+        Assert.Equal(new[] { false, false, false, true }, coverage.Select(o => o.IsCleared));
+        Assert.Equal("Power 100% of the buildings (0% now)", coverage[0].Text);
+    }
+
+    [Fact]
+    public void DisasterStrikesAtThePopulationTriggerAndIsMetWhenLossesStayUnderTheLimit()
+    {
+        Session s = new Session().StartSandbox();
+        DisasterObjective disaster = Add<DisasterObjective>(o =>
+        {
+            o.ObjectiveId = "Disaster";
+            Set(o, "populationTrigger", 20);
+            Set(o, "goodMessage", InformationBoxContent.MakeOnePageMessage("@word_congratulations", string.Empty));
+        });
+        People(s, 1, 10);
+        s.Wait(40);
+        Assert.DoesNotContain("Canvas/Message", s.Run("show"));
+
+        People(s, 2, 10);
+        s.Wait(40);
+        Assert.Contains("Canvas/Message/Header: Congratulations!", s.Run("show"));
+        Assert.False(disaster.IsCleared);
+        s.Run("press Canvas/Message/Next");
+        Assert.True(disaster.IsCleared);
+        Assert.True(C.HasFlag("Disaster"));
+    }
+}
