@@ -193,7 +193,7 @@ public class Game : MonoSingleton<Game>
 
     /// <summary>
     /// Applies the setup: the city, the sandbox's budget and title, the level's behaviours placed
-    /// under the city and started, and the tool memento handed to the toolbar.
+    /// under the city and, outside the editor, started; and the tool memento handed to the toolbar.
     /// </summary>
     private void Start()
     {
@@ -224,6 +224,10 @@ public class Game : MonoSingleton<Game>
         if (behaviours != null)
         {
             behaviours.transform.SetParent(this.city.transform, false);
+        }
+        // In the editor the rules are only edited, as units there run no behaviours (Unit).
+        if (behaviours != null && this.setup.SetupType != GameSetupType.Editor)
+        {
             foreach (GameBehaviour behaviour in behaviours.GetComponents<GameBehaviour>())
             {
                 behaviour.RunOnBehaviourStart(!this.setup.IsGameStart);

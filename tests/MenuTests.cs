@@ -143,11 +143,14 @@ public class MenuTests
         s.Run("press Canvas/Main/Load");
         Assert.Contains("Canvas/LoadGame/Saves/Save(Clone)/Title: First Steps", s.Run("show"));
         s.Run("press Canvas/LoadGame/Saves/Save(Clone)/Load");
-        s.Wait(3);
+        for (int i = 0; i < 100 && (Game.InstanceWithoutCreate == null || !Game.Instance.IsPlaying); i++)
+        {
+            s.Wait(0.05f);
+        }
+        Assert.Equal(date, Date);
         Assert.Equal("first", Game.Instance.Setup.Level.name);
         Assert.Equal(GameDifficulty.Easy, Game.Instance.Setup.Difficulty);
         Assert.Equal(1234, C.Money);
-        Assert.Equal(date, Date);
         string shown = s.Run("show");
         Assert.Contains("Canvas/Hud/Objectives/PopulationObjective: [ ] Reach a population of 50", shown);
         Assert.DoesNotContain("Canvas/Message/", shown);
@@ -187,7 +190,7 @@ public class MenuTests
         }
         Session s = new Session(data);
         s.Run("press Canvas/Main/Load");
-        string[] titles = s.Run("show").Split('\n').Where(l => l.Contains("/Title: ")).Select(l => l.Substring(l.LastIndexOf(' ') + 1)).ToArray();
+        string[] titles = s.Run("show").Split('\n').Where(l => l.StartsWith("Canvas/LoadGame/Saves/") && l.Contains("/Title: ")).Select(l => l.Substring(l.LastIndexOf(' ') + 1)).ToArray();
         Assert.Equal(new[] { "New", "Mid", "Old" }, titles);
 
         SaveData loaded = SaveData.LoadFromFile(Path.Combine(data, "Saves", "Mid.sav"));

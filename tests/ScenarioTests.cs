@@ -104,6 +104,9 @@ public class ScenarioTests
         s.Wait(2);
         Assert.Equal(GameSetupType.Editor, Game.Instance.Setup.SetupType);
         Assert.True(Game.Instance.Setup.IsUnlimitedMoney);
+        Build("House", 5, 5);
+        s.Wait(0.1f);
+        Assert.Empty(Units.GetUnitsWithTrait<Residence>());
         s.Run("press Canvas/Rules");
         string shown = s.Run("show");
         foreach (string field in new[] { "BoolField(Clone)/Label: Public", "TextField(Clone)/Input: Robin", "TextArea(Clone)/Label: Description", "IntField(Clone)/Input: 50000", "TextArea(Clone)/Label: Welcome text", "TextArea(Clone)/Label: Congratulations text" })
