@@ -23,7 +23,7 @@ public static class Program
                 offline = true;
             }
         }
-        Session session = new Session(data, offline);
+        Session session = new Session(data, offline) { RealTime = true };
         string line;
         while (!session.Quit && (line = Console.ReadLine()) != null)
         {

@@ -44,11 +44,21 @@ public class Session
         get { return Application.QuitRequested; }
     }
 
+    /// <summary>
+    /// The program's frames keep pace with the clock, as the Unity player's do, so that answers
+    /// from the server arrive while the player waits; tests run them as fast as they can.
+    /// </summary>
+    public bool RealTime { get; set; }
+
     public void Wait(float seconds)
     {
         for (int i = 0, n = Mathf.Max(1, Mathf.RoundToInt(seconds / Step)); i < n && !Quit; i++)
         {
             Host.Frame(Step);
+            if (this.RealTime)
+            {
+                System.Threading.Thread.Sleep((int)(Step * 1000));
+            }
         }
     }
 

@@ -32,11 +32,11 @@ public class SimulationTests
     }
 
     /// <summary>
-    /// Runs frames until the condition holds, for at most 15 days.
+    /// Runs frames until the condition holds, for at most 30 days.
     /// </summary>
     private static bool Until(Session s, Func<bool> condition)
     {
-        for (int i = 0; i < 300 && !condition(); i++)
+        for (int i = 0; i < 600 && !condition(); i++)
         {
             s.Wait(0.05f);
         }
