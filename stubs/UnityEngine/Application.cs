@@ -8,26 +8,15 @@ using System.Text;
 
 namespace UnityEngine
 {
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { NotReachable, ReachableViaLocalAreaNetwork }
 
-    public enum LogType { Error, Assert, Warning, Log, Exception }
-
-    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, LinuxPlayer = 13 }
+    public enum LogType { Error, Warning, Log, Exception }
 
     public static class Application
     {
         public static string persistentDataPath = Path.Combine(Environment.CurrentDirectory, "data");
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
-        public static string version { get { return "1.0"; } }
-        public static string productName { get { return "Game"; } }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-        public static int targetFrameRate = -1;
-        public static bool runInBackground;
 
         /// <summary>Set by Quit(); the host ends its loop when it sees it.</summary>
         public static bool QuitRequested;
@@ -37,8 +26,6 @@ namespace UnityEngine
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type) { logMessageReceived?.Invoke(condition, stackTrace, type); }
 
-        internal static void ClearLogHandlers() { logMessageReceived = null; }
-
         public static void Quit()
         {
             if (QuitRequested) return;
@@ -46,10 +33,6 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in Engine.behaviours.ToArray())
                 if (!mb.destroyed && mb.owner != null && mb.owner.IsLive) Engine.CallMagic(mb, "OnApplicationQuit");
         }
-
-        public static void Quit(int exitCode) { Quit(); }
-
-        public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
     }
 
     public static class Time
@@ -58,11 +41,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float time { get { return (float)timeValue; } }
-        public static float unscaledTime { get { return (float)unscaledTimeValue; } }
-        public static float timeSinceLevelLoad { get { return (float)(timeValue - levelLoadTime); } }
-        public static float realtimeSinceStartup { get { return (float)unscaledTimeValue; } }
-        public static float fixedDeltaTime = 0.02f;
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static float timeScale = 1f;
         public static int frameCount { get; internal set; }
         internal static double levelLoadTime;
@@ -87,25 +65,11 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
 
         public static void Log(object message) { Write(LogType.Log, "", message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Write(LogType.Warning, "Warning: ", message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Write(LogType.Error, "Error: ", message); }
-        public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Write(LogType.Exception, "Exception: ", exception); }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", ""); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, "Assertion failed: ", message); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
 
         /// <summary>One line on standard error per message.</summary>
         private static void Write(LogType type, string prefix, object message)
@@ -121,15 +85,6 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
-        public static bool fullScreen;
-        public static float dpi { get { return 96f; } }
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-            fullScreen = fullscreen;
-        }
     }
 
     /// <summary>Key/value store persisted as a text file in Application.persistentDataPath (reloaded when that path changes).</summary>
@@ -196,13 +151,10 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { EnsureLoaded(); return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { EnsureLoaded(); return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { EnsureLoaded(); return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { EnsureLoaded(); return values.ContainsKey(key); }
@@ -211,13 +163,6 @@ namespace UnityEngine
         {
             EnsureLoaded();
             if (values.Remove(key)) Save();
-        }
-
-        public static void DeleteAll()
-        {
-            EnsureLoaded();
-            values.Clear();
-            Save();
         }
 
         /// <summary>Forgets the cached values so the next access reads the file again.</summary>

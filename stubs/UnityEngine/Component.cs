@@ -18,36 +18,13 @@ namespace UnityEngine
         internal override string GetNameInternal() { return owner != null ? owner.name : base.GetNameInternal(); }
         internal override void SetNameInternal(string value) { if (owner != null) owner.name = value; else base.SetNameInternal(value); }
 
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
-        public bool CompareTag(string tag) { return owner.tag == tag; }
-
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
         public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public Component GetComponent(string type) { return owner.GetComponent(type); }
-        public bool TryGetComponent<T>(out T component) { return owner.TryGetComponent(out component); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-        public void GetComponents<T>(List<T> results) { owner.GetComponents(results); }
         public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
         public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return owner.GetComponentInChildren<T>(includeInactive); }
-        public Component GetComponentInChildren(Type type) { return owner.GetComponentInChildren(type); }
-        public Component GetComponentInChildren(Type type, bool includeInactive) { return owner.GetComponentInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public void GetComponentsInChildren<T>(List<T> results) { owner.GetComponentsInChildren(results); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { owner.GetComponentsInChildren(includeInactive, results); }
-        public Component[] GetComponentsInChildren(Type type) { return owner.GetComponentsInChildren(type); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return owner.GetComponentsInChildren(type, includeInactive); }
         public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-        public T GetComponentInParent<T>(bool includeInactive) { return owner.GetComponentInParent<T>(includeInactive); }
-        public Component GetComponentInParent(Type type) { return owner.GetComponentInParent(type); }
-        public Component GetComponentInParent(Type type, bool includeInactive) { return owner.GetComponentInParent(type, includeInactive); }
-        public T[] GetComponentsInParent<T>() { return owner.GetComponentsInParent<T>(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive) { return owner.GetComponentsInParent<T>(includeInactive); }
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false) { return owner.GetComponentsInParent(type, includeInactive); }
-
-        public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
     }
 
     public class Behaviour : Component
@@ -75,8 +52,6 @@ namespace UnityEngine
         [NonSerialized] internal bool started;
         [NonSerialized] internal bool registered;
 
-        public bool useGUILayout = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
@@ -103,18 +78,7 @@ namespace UnityEngine
             return Scheduler.Start(this, routine, methodName);
         }
 
-        public void StopCoroutine(Coroutine routine) { Scheduler.Stop(this, c => c == routine); }
-        public void StopCoroutine(IEnumerator routine) { Scheduler.Stop(this, c => c.Root == routine); }
-        public void StopCoroutine(string methodName) { Scheduler.Stop(this, c => c.MethodName == methodName); }
-        public void StopAllCoroutines() { Scheduler.Stop(this, c => true); }
-
         public void Invoke(string methodName, float time) { Scheduler.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Scheduler.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { Scheduler.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { Scheduler.CancelInvoke(this, methodName); }
-        public bool IsInvoking() { return Scheduler.IsInvoking(this, null); }
-        public bool IsInvoking(string methodName) { return Scheduler.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

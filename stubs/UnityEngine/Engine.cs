@@ -145,8 +145,6 @@ namespace UnityEngine
             return found;
         }
 
-        internal static bool HasMagic(object target, string name) { return FindMethod(target.GetType(), name, 0) != null; }
-
         /// <summary>Calls a parameterless method by name (private or inherited); an exception is logged, as Unity does.</summary>
         internal static object CallMagic(object target, string name)
         {
@@ -156,14 +154,6 @@ namespace UnityEngine
             if (result is IEnumerator routine && target is MonoBehaviour mb && name == "Start")
                 mb.StartCoroutine(routine);
             return result;
-        }
-
-        internal static void CallByName(MonoBehaviour mb, string name, object value)
-        {
-            MethodInfo m = FindMethod(mb.GetType(), name, 1);
-            if (m != null && value != null) { Call(mb, m, new[] { value }); return; }
-            m = FindMethod(mb.GetType(), name, 0);
-            if (m != null) Call(mb, m, null);
         }
 
         internal static object Call(object target, MethodInfo m, object[] args)

@@ -9,8 +9,6 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     /// <summary>A call stored as the inspector stores it: target object, method, optional fixed argument.</summary>
     [Serializable]
@@ -32,13 +30,6 @@ namespace UnityEngine.Events
         private List<Delegate> Calls { get { return runtimeCalls ?? (runtimeCalls = new List<Delegate>()); } }
 
         protected void AddCall(Delegate call) { if (call != null) Calls.Add(call); }
-        protected void RemoveCall(Delegate call) { Calls.Remove(call); }
-
-        public void RemoveAllListeners() { Calls.Clear(); }
-
-        public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
-        public Object GetPersistentTarget(int index) { return m_PersistentCalls[index].target; }
-        public string GetPersistentMethodName(int index) { return m_PersistentCalls[index].method.Name; }
 
         /// <summary>Host side: wires a call as a scene file would (it survives Instantiate, its target remapped into the clone).</summary>
         public void AddPersistentListener(Delegate call)
@@ -51,8 +42,6 @@ namespace UnityEngine.Events
         {
             m_PersistentCalls.Add(new PersistentCall { target = call.Target as Object, staticTarget = call.Target is Object ? null : call.Target, method = call.Method, hasArgument = true, argument = argument });
         }
-
-        public void RemovePersistentListeners() { m_PersistentCalls.Clear(); }
 
         /// <summary>Runs the persistent calls; the subclass then runs the runtime listeners it returns.</summary>
         protected List<Delegate> InvokePersistent(object[] args)
@@ -75,7 +64,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) { AddCall(call); }
         public void AddPersistentListener(UnityAction call) { base.AddPersistentListener(call); }
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
         public void Invoke() { foreach (Delegate d in InvokePersistent(new object[0])) ((UnityAction)d)(); }
     }
 
@@ -84,15 +72,6 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
         public void AddPersistentListener(UnityAction<T0> call) { base.AddPersistentListener(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
         public void Invoke(T0 arg0) { foreach (Delegate d in InvokePersistent(new object[] { arg0 })) ((UnityAction<T0>)d)(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
-        public void Invoke(T0 arg0, T1 arg1) { foreach (Delegate d in InvokePersistent(new object[] { arg0, arg1 })) ((UnityAction<T0, T1>)d)(arg0, arg1); }
     }
 }

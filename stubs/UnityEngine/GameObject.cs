@@ -19,11 +19,6 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, true) { }
 
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         internal GameObject(string name, bool register, Type transformType = null)
         {
             this.name = name;
@@ -79,8 +74,6 @@ namespace UnityEngine
             Engine.RefreshHierarchy(this);
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type componentType) { return Engine.AddComponent(this, componentType); }
 
@@ -93,41 +86,19 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
-        }
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
         public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
         public Component GetComponentInChildren(Type type, bool includeInactive) { return ComponentsInChildren(type, includeInactive).FirstOrDefault(); }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return ComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
-        public void GetComponentsInChildren<T>(List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(false)); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { results.Clear(); results.AddRange(GetComponentsInChildren<T>(includeInactive)); }
-        public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return ComponentsInChildren(type, includeInactive).ToArray(); }
 
         public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
         public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
-        public Component GetComponentInParent(Type type) { return GetComponentInParent(type, false); }
         public Component GetComponentInParent(Type type, bool includeInactive) { return ComponentsInParent(type, includeInactive).FirstOrDefault(); }
-
-        public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-        public T[] GetComponentsInParent<T>(bool includeInactive) { return ComponentsInParent(typeof(T), includeInactive).Cast<T>().ToArray(); }
-        public Component[] GetComponentsInParent(Type type, bool includeInactive = false) { return ComponentsInParent(type, includeInactive).ToArray(); }
 
         internal List<Component> ComponentsInChildren(Type type, bool includeInactive)
         {
@@ -151,46 +122,6 @@ namespace UnityEngine
                 if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
                 foreach (Component c in t.gameObject.GetComponents(type)) yield return c;
             }
-        }
-
-        public void SendMessage(string methodName) { SendMessage(methodName, null); }
-
-        public void SendMessage(string methodName, object value)
-        {
-            foreach (Component c in components.ToArray())
-                if (c is MonoBehaviour mb) Engine.CallByName(mb, methodName, value);
-        }
-
-        // ---- finding ----
-
-        public static GameObject Find(string name)
-        {
-            if (name == null) return null;
-            if (name.Contains('/'))
-            {
-                string path = name.TrimStart('/');
-                int slash = path.IndexOf('/');
-                string rootName = slash < 0 ? path : path.Substring(0, slash);
-                foreach (GameObject root in Engine.SceneObjects().Where(g => g.transform.parent == null && g.name == rootName))
-                {
-                    Transform found = slash < 0 ? root.transform : root.transform.Find(path.Substring(slash + 1));
-                    if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
-                }
-                return null;
-            }
-            return Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return Engine.SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return Engine.SceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
         }
     }
 }

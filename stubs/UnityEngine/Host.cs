@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public static class Host
     {
-        public static int FrameCount { get { return Time.frameCount; } }
 
         /// <summary>
         /// One frame: pending Starts, Update, coroutines and Invoke timers, LateUpdate, end-of-frame coroutines,
@@ -61,14 +60,6 @@ namespace UnityEngine
             var go = new GameObject(name, false) { prefabRoot = true };
             Engine.gameObjects.Add(go);
             return go;
-        }
-
-        /// <summary>Turns an existing root GameObject into a prefab asset (its behaviours are disabled first if they ran).</summary>
-        public static void MarkAsPrefab(GameObject go)
-        {
-            if (go.transform.parent != null) go.transform.SetParent(null, true);
-            go.prefabRoot = true;
-            Engine.RefreshHierarchy(go);
         }
 
         /// <summary>Destroys every object (scene, DontDestroyOnLoad, prefabs) and clears scenes, resources, input, time and statics.</summary>

@@ -39,15 +39,9 @@ namespace UnityEngine
         public static string inputString { get; private set; } = "";
 
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key) || (IsMouse(key, out int b) && buttonsDown[b]); }
-        public static bool GetKey(KeyCode key) { return keysHeld.Contains(key) || (IsMouse(key, out int b) && buttonsHeld[b]); }
-        public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key) || (IsMouse(key, out int b) && buttonsUp[b]); }
         public static bool GetMouseButtonDown(int button) { return button >= 0 && button < 3 && buttonsDown[button]; }
         public static bool GetMouseButton(int button) { return button >= 0 && button < 3 && buttonsHeld[button]; }
         public static bool GetMouseButtonUp(int button) { return button >= 0 && button < 3 && buttonsUp[button]; }
-        public static bool anyKeyDown { get { return keysDown.Count > 0 || buttonsDown.Any(b => b); } }
-        public static bool anyKey { get { return keysHeld.Count > 0 || buttonsHeld.Any(b => b); } }
-        public static float GetAxis(string axisName) { return 0f; }
-        public static float GetAxisRaw(string axisName) { return 0f; }
 
         private static bool IsMouse(KeyCode key, out int button)
         {
@@ -58,22 +52,12 @@ namespace UnityEngine
         // ---- host side ----
 
         public static void SetMousePosition(Vector3 position) { mousePosition = position; }
-        public static void SetMouseScroll(Vector2 delta) { mouseScrollDelta = delta; }
-        public static void SetInputString(string text) { inputString = text ?? ""; }
 
         /// <summary>The key goes down this frame and up again after it.</summary>
         public static void PressKey(KeyCode key)
         {
             keysDown.Add(key);
             if (keysHeld.Add(key)) pressedOnly.Add(key);
-        }
-
-        /// <summary>Holds or releases a key over frames (down/up in the frame of the change).</summary>
-        public static void SetKey(KeyCode key, bool held)
-        {
-            pressedOnly.Remove(key);
-            if (held && keysHeld.Add(key)) keysDown.Add(key);
-            else if (!held && keysHeld.Remove(key)) keysUp.Add(key);
         }
 
         public static void SetMouseButton(int button, bool held)

@@ -8,8 +8,7 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags
     {
-        None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8,
-        DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
+                DontSave = 52, HideAndDontSave = 61
     }
 
     [Serializable]
@@ -30,8 +29,6 @@ namespace UnityEngine
 
         internal virtual string GetNameInternal() { return m_Name; }
         internal virtual void SetNameInternal(string value) { m_Name = value ?? ""; }
-
-        public int GetInstanceID() { return instanceId; }
         public override int GetHashCode() { return instanceId; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -59,14 +56,6 @@ namespace UnityEngine
             Engine.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            if (IsNull(obj)) return;
-            Engine.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -81,41 +70,15 @@ namespace UnityEngine
             return (T)Engine.Clone(original, null, false, null, null);
         }
 
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Engine.Clone(original, parent, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Engine.Clone(original, parent, worldPositionStays, null, null);
-        }
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             return (T)Engine.Clone(original, null, true, position, rotation);
         }
 
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)Engine.Clone(original, parent, true, position, rotation);
-        }
-
-        public static Object Instantiate(Object original) { return Engine.Clone(original, null, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent) { return Engine.Clone(original, parent, false, null, null); }
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Engine.Clone(original, parent, instantiateInWorldSpace, null, null); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Engine.Clone(original, null, true, position, rotation); }
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Engine.Clone(original, parent, true, position, rotation); }
-
         // ---- finding ----
 
         public static Object FindObjectOfType(Type type) { return Engine.FindComponents(type, false).FirstOrDefault(); }
-        public static Object FindObjectOfType(Type type, bool includeInactive) { return Engine.FindComponents(type, includeInactive).FirstOrDefault(); }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object { return (T)FindObjectOfType(typeof(T), includeInactive); }
-        public static Object[] FindObjectsOfType(Type type) { return Engine.FindComponents(type, false).ToArray(); }
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive) { return Engine.FindComponents(type, includeInactive).ToArray(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindComponents(typeof(T), false).Cast<T>().ToArray(); }
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object { return Engine.FindComponents(typeof(T), includeInactive).Cast<T>().ToArray(); }
     }
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         [SerializeField] private bool m_Enabled = true;
-        public bool isTrigger;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 
@@ -19,20 +18,11 @@ namespace UnityEngine
     public sealed class MeshCollider : Collider
     {
         public Mesh sharedMesh;
-        public bool convex;
 
         public override Bounds bounds
         {
             get { return sharedMesh == null ? new Bounds(transform.position, Vector3.zero) : Physics.WorldBounds(sharedMesh.bounds, transform); }
         }
-    }
-
-    public sealed class BoxCollider : Collider
-    {
-        public Vector3 center;
-        public Vector3 size = Vector3.one;
-
-        public override Bounds bounds { get { return Physics.WorldBounds(new Bounds(center, size), transform); } }
     }
 
     public struct RaycastHit
@@ -42,31 +32,12 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get; internal set; }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.GetComponentInParent<Rigidbody>() : null; } }
-    }
-
-    public sealed class Rigidbody : Component
-    {
-        public bool isKinematic;
-        public bool useGravity = true;
-        public Vector3 velocity;
-    }
-
-    public struct LayerMask
-    {
-        public int value;
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
-        public static int GetMask(params string[] layerNames) { return -1; }
-        public static string LayerToName(int layer) { return layer == 0 ? "Default" : ""; }
-        public static int NameToLayer(string layerName) { return layerName == "Default" ? 0 : -1; }
     }
 
     public static class Physics
     {
         /// <summary>Height the camera's rays start from (looking straight down).</summary>
         public const float RayHeight = 10000f;
-        public const int DefaultRaycastLayers = -5;
         public const int AllLayers = -1;
 
         internal static Bounds WorldBounds(Bounds local, Transform t)
@@ -77,8 +48,6 @@ namespace UnityEngine
                 b.Encapsulate(t.TransformPoint(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
             return b;
         }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, AllLayers); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, AllLayers); }
 
         /// <summary>
@@ -111,25 +80,6 @@ namespace UnityEngine
             hitInfo.normal = Vector3.up;
             hitInfo.distance = ray.origin.y - bestTop;
             return true;
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, AllLayers);
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity)
-        {
-            var hits = new List<RaycastHit>();
-            float x = ray.origin.x, z = ray.origin.z;
-            foreach (Collider c in Engine.FindComponents(typeof(Collider), false).Cast<Collider>())
-            {
-                if (!c.enabled || (c is MeshCollider mc && mc.sharedMesh == null)) continue;
-                Bounds b = c.bounds;
-                if (x < b.min.x || x > b.max.x || z < b.min.z || z > b.max.z || b.max.y > ray.origin.y) continue;
-                hits.Add(new RaycastHit { collider = c, point = new Vector3(x, b.max.y, z), normal = Vector3.up, distance = ray.origin.y - b.max.y });
-            }
-            return hits.OrderBy(h => h.distance).ToArray();
         }
     }
 }

@@ -39,33 +39,5 @@ namespace UnityEngine
                 }
             }
         }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    var v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f) return v;
-                }
-            }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 v = insideUnitSphere;
-                    if (v.sqrMagnitude > 1E-6f) return v.normalized;
-                }
-            }
-        }
-
-        public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
-
-        public static Color ColorHSV() { return new Color(value, value, value, 1f); }
     }
 }

@@ -19,14 +19,6 @@ namespace UnityEngine
             Engine.CallMagic(so, "OnEnable");
             return so;
         }
-
-        public static ScriptableObject CreateInstance(string className)
-        {
-            Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(t => t != null);
-            return type == null ? null : CreateInstance(type);
-        }
-
-        public void SetDirty() { }
     }
 
     public class TextAsset : Object
@@ -43,7 +35,6 @@ namespace UnityEngine
         }
 
         public string text { get { return m_Text; } }
-        public byte[] bytes { get { return m_Bytes ?? Encoding.UTF8.GetBytes(m_Text); } }
         public override string ToString() { return m_Text; }
     }
 
@@ -64,11 +55,7 @@ namespace UnityEngine
             assets[path] = asset;
         }
 
-        public static void Unregister(string path) { assets.Remove(Clean(path)); }
-
         internal static void Clear() { assets.Clear(); }
-
-        public static Object Load(string path) { return Load(path, typeof(Object)); }
 
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
@@ -89,8 +76,6 @@ namespace UnityEngine
         }
 
         public static T[] LoadAll<T>(string path) where T : Object { return LoadAll(path, typeof(T)).Cast<T>().ToArray(); }
-
-        public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
 
         public static Object[] LoadAll(string path, Type type)
         {
@@ -140,8 +125,5 @@ namespace UnityEngine
                 .OrderBy(f => f, StringComparer.Ordinal)
                 .FirstOrDefault();
         }
-
-        public static void UnloadAsset(Object assetToUnload) { }
-        public static void UnloadUnusedAssets() { }
     }
 }

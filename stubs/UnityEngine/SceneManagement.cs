@@ -5,14 +5,12 @@ using System.Linq;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded { get { return name != null; } }
-        public bool IsValid() { return name != null; }
 
         public GameObject[] GetRootGameObjects()
         {
@@ -27,8 +25,6 @@ namespace UnityEngine.SceneManagement
         internal static string pending;
 
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
-        public static int sceneCountInBuildSettings { get { return scenes.Count; } }
 
         /// <summary>Host side: the builder creates the scene's objects as the scene file would.</summary>
         public static void RegisterScene(string name, Action build)
@@ -48,13 +44,6 @@ namespace UnityEngine.SceneManagement
                 return;
             }
             pending = sceneName;
-        }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadScene(sceneName); }
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            if (sceneBuildIndex >= 0 && sceneBuildIndex < scenes.Count) LoadScene(scenes[sceneBuildIndex].Key);
         }
 
         /// <summary>Destroys every scene object not kept by DontDestroyOnLoad, then builds the named scene.</summary>

@@ -7,15 +7,6 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-
-    public sealed class Font : Object
-    {
-        public Font() { }
-        public Font(string name) { this.name = name; }
-        public int fontSize = 14;
-    }
 }
 
 namespace UnityEngine.UI
@@ -24,72 +15,36 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] private Color m_Color = Color.white;
-        public Material material;
-        public bool raycastTarget = true;
 
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-        public void SetAllDirty() { }
-        public void SetVerticesDirty() { }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { m_Color.a = alpha; }
-        public void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { m_Color = targetColor; }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable = true;
     }
 
     public class Text : MaskableGraphic
     {
         [SerializeField] protected string m_Text = "";
-        public Font font;
-        public int fontSize = 14;
-        public FontStyle fontStyle;
-        public TextAnchor alignment = TextAnchor.UpperLeft;
-        public bool supportRichText = true;
-        public bool resizeTextForBestFit;
-        public float lineSpacing = 1f;
-        public HorizontalWrapMode horizontalOverflow;
-        public VerticalWrapMode verticalOverflow;
 
         public virtual string text
         {
             get { return m_Text; }
             set { m_Text = value ?? ""; }
         }
-
-        public float preferredWidth { get { return m_Text.Length * fontSize * 0.5f; } }
-        public float preferredHeight { get { return (m_Text.Count(c => c == '\n') + 1) * fontSize * lineSpacing; } }
     }
-
-    public enum HorizontalWrapMode { Wrap, Overflow }
-    public enum VerticalWrapMode { Truncate, Overflow }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
         [SerializeField] private Sprite m_Sprite;
-        public Type type;
-        public FillMethod fillMethod = FillMethod.Radial360;
-        public bool preserveAspect;
-        public bool fillClockwise = true;
-        public int fillOrigin;
-        [SerializeField] private float m_FillAmount = 1f;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public Sprite overrideSprite { get { return m_Sprite; } set { m_Sprite = value; } }
-        public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public void SetNativeSize() { }
     }
 
     public class RawImage : MaskableGraphic
     {
         public Texture texture;
-        public Rect uvRect = new Rect(0f, 0f, 1f, 1f);
     }
 
     [Serializable]
@@ -118,13 +73,9 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, ISelectHandler, IDeselectHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
 
         [SerializeField] private bool m_Interactable = true;
         public ColorBlock colors = ColorBlock.defaultColorBlock;
-        public Transition transition = Transition.ColorTint;
-        public Graphic targetGraphic;
-        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
 
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 
@@ -189,7 +140,6 @@ namespace UnityEngine.UI
     public class ToggleGroup : UIBehaviour
     {
         public bool allowSwitchOff;
-        public bool AnyTogglesOn() { return FindObjectsOfType<Toggle>().Any(t => t.group == this && t.isOn); }
     }
 
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
@@ -241,7 +191,6 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
 
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
@@ -250,27 +199,16 @@ namespace UnityEngine.UI
         [SerializeField] private float m_MaxValue = 1f;
         [SerializeField] private bool m_WholeNumbers;
         [SerializeField] protected float m_Value;
-        public Direction direction;
-        public RectTransform fillRect, handleRect;
         public SliderEvent onValueChanged = new SliderEvent();
 
         public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
         public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
 
         public virtual float value
         {
             get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
             set { Set(value, true); }
         }
-
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-        }
-
-        public void SetValueWithoutNotify(float input) { Set(input, false); }
 
         protected virtual void Set(float input, bool sendCallback)
         {
@@ -285,9 +223,6 @@ namespace UnityEngine.UI
     public class InputField : Selectable, ISubmitHandler, IPointerClickHandler
     {
         public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
-        public enum InputType { Standard, AutoCorrect, Password }
 
         [Serializable]
         public class SubmitEvent : UnityEvent<string> { }
@@ -300,27 +235,18 @@ namespace UnityEngine.UI
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         public Text textComponent;
-        public Graphic placeholder;
         public int characterLimit;
         public bool readOnly;
-        public LineType lineType;
-        public ContentType contentType;
-        public InputType inputType;
-        public int caretPosition;
 
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
-        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public CharacterValidation characterValidation { get { return m_CharacterValidation; } set { m_CharacterValidation = value; } }
         public bool isFocused { get; private set; }
-        public bool multiLine { get { return lineType != LineType.SingleLine; } }
 
         public string text
         {
             get { return m_Text; }
             set { SetText(value, true); }
         }
-
-        public void SetTextWithoutNotify(string input) { SetText(input, false); }
 
         private void SetText(string value, bool sendCallback)
         {
@@ -392,8 +318,6 @@ namespace UnityEngine.UI
         public virtual void OnPointerClick(PointerEventData eventData) { ActivateInputField(); }
         public virtual void OnSubmit(BaseEventData eventData) { ActivateInputField(); }
 
-        public void ForceLabelUpdate() { if (textComponent != null) textComponent.text = m_Text; }
-
         protected override void OnDisable()
         {
             isFocused = false;
@@ -407,10 +331,6 @@ namespace UnityEngine.UI
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         public RectTransform content;
-        public RectTransform viewport;
-        public bool horizontal = true;
-        public bool vertical = true;
-        public float scrollSensitivity = 1f;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
         [SerializeField] private Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
 
@@ -426,31 +346,10 @@ namespace UnityEngine.UI
             }
         }
 
-        public float horizontalNormalizedPosition
-        {
-            get { return m_NormalizedPosition.x; }
-            set { normalizedPosition = new Vector2(value, m_NormalizedPosition.y); }
-        }
-
         public float verticalNormalizedPosition
         {
             get { return m_NormalizedPosition.y; }
             set { normalizedPosition = new Vector2(m_NormalizedPosition.x, value); }
         }
-
-        public Vector2 velocity;
-        public void StopMovement() { velocity = Vector2.zero; }
-    }
-
-    public class LayoutElement : UIBehaviour
-    {
-        public bool ignoreLayout;
-        public float minWidth = -1f, minHeight = -1f, preferredWidth = -1f, preferredHeight = -1f, flexibleWidth = -1f, flexibleHeight = -1f;
-    }
-
-    public static class LayoutRebuilder
-    {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 }
