@@ -6,7 +6,7 @@ namespace TMPro
 {
     public enum TextAlignmentOptions
     {
-        TopLeft = 257, Left = 513, Center = 514,         
+        TopLeft = 257, Left = 513, Center = 514
     }
 
     public abstract class TMP_Text : MaskableGraphic

@@ -65,7 +65,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-
         public static void Log(object message) { Write(LogType.Log, "", message); }
         public static void LogWarning(object message) { Write(LogType.Warning, "Warning: ", message); }
         public static void LogError(object message) { Write(LogType.Error, "Error: ", message); }
@@ -153,10 +152,8 @@ namespace UnityEngine
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
-        public static int GetInt(string key) { return GetInt(key, 0); }
-        public static int GetInt(string key, int defaultValue) { EnsureLoaded(); return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
-        public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { EnsureLoaded(); return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
+        public static int GetInt(string key) { EnsureLoaded(); return values.TryGetValue(key, out object v) && v is int i ? i : 0; }
+        public static string GetString(string key) { EnsureLoaded(); return values.TryGetValue(key, out object v) && v is string s ? s : ""; }
         public static bool HasKey(string key) { EnsureLoaded(); return values.ContainsKey(key); }
 
         public static void DeleteKey(string key)

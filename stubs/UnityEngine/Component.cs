@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.Component, Behaviour, MonoBehaviour): component shortcuts, enabling, coroutines, Invoke.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine

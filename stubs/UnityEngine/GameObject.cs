@@ -89,16 +89,11 @@ namespace UnityEngine
         public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
         public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
 
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
-        public Component GetComponentInChildren(Type type, bool includeInactive) { return ComponentsInChildren(type, includeInactive).FirstOrDefault(); }
+        public T GetComponentInChildren<T>() { return (T)(object)ComponentsInChildren(typeof(T), false).FirstOrDefault(); }
 
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return ComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
+        public T[] GetComponentsInChildren<T>() { return ComponentsInChildren(typeof(T), false).Cast<T>().ToArray(); }
 
-        public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
-        public T GetComponentInParent<T>(bool includeInactive) { return (T)(object)GetComponentInParent(typeof(T), includeInactive); }
-        public Component GetComponentInParent(Type type, bool includeInactive) { return ComponentsInParent(type, includeInactive).FirstOrDefault(); }
+        public T GetComponentInParent<T>() { return (T)(object)ComponentsInParent(typeof(T), false).FirstOrDefault(); }
 
         internal List<Component> ComponentsInChildren(Type type, bool includeInactive)
         {

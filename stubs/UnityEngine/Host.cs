@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (the player loop): the host-facing API that runs frames, loads scenes, makes prefabs and resets.
-using System;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 
@@ -7,7 +6,6 @@ namespace UnityEngine
 {
     public static class Host
     {
-
         /// <summary>
         /// One frame: pending Starts, Update, coroutines and Invoke timers, LateUpdate, end-of-frame coroutines,
         /// destroys, a pending scene load; then this frame's input is cleared.

@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine.Object): names, ids, fake-null on destroyed objects, Destroy, Instantiate, Find.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
@@ -8,7 +7,7 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags
     {
-                DontSave = 52, HideAndDontSave = 61
+        DontSave = 52, HideAndDontSave = 61
     }
 
     [Serializable]

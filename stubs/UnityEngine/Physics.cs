@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (Physics, Collider, MeshCollider, BoxCollider, RaycastHit): top-down picking against collider bounds.
-using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine

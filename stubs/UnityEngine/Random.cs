@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine.Random): seeded random numbers with Unity's range rules.
-using System;
 
 namespace UnityEngine
 {

@@ -248,7 +248,6 @@ namespace UnityEngine
 
     public sealed class Camera : Behaviour
     {
-
         /// <summary>The first live, enabled camera whose object is tagged "MainCamera".</summary>
         public static Camera main
         {

@@ -24,14 +24,13 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         [SerializeField] private string m_Text = "";
-        [SerializeField] private byte[] m_Bytes;
 
         public TextAsset() { }
         public TextAsset(string text) { m_Text = text ?? ""; }
 
         internal static TextAsset FromBytes(byte[] bytes)
         {
-            return new TextAsset(new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF')) { m_Bytes = bytes };
+            return new TextAsset(new UTF8Encoding(false).GetString(bytes).TrimStart('\uFEFF'));
         }
 
         public string text { get { return m_Text; } }

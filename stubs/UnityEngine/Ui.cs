@@ -36,7 +36,6 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-
         [SerializeField] private Sprite m_Sprite;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
@@ -73,7 +72,6 @@ namespace UnityEngine.UI
 
     public class Selectable : UIBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, ISelectHandler, IDeselectHandler
     {
-
         [SerializeField] private bool m_Interactable = true;
         public ColorBlock colors = ColorBlock.defaultColorBlock;
 
@@ -191,13 +189,11 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
 
         [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] private bool m_WholeNumbers;
         [SerializeField] protected float m_Value;
         public SliderEvent onValueChanged = new SliderEvent();
 
@@ -206,14 +202,13 @@ namespace UnityEngine.UI
 
         public virtual float value
         {
-            get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; }
+            get { return m_Value; }
             set { Set(value, true); }
         }
 
         protected virtual void Set(float input, bool sendCallback)
         {
             float v = Mathf.Clamp(input, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
-            if (m_WholeNumbers) v = Mathf.Round(v);
             if (m_Value == v) return;
             m_Value = v;
             if (sendCallback) onValueChanged.Invoke(v);
