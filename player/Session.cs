@@ -344,22 +344,37 @@ public class Session
         }
         foreach (Transform child in t)
         {
-            Print(child, path + "/" + child.name, sb);
+            Print(child, path + "/" + NameInPath(child), sb);
         }
     }
 
     /// <summary>
-    /// The object at a path of names from a scene root; an active match is preferred.
+    /// A child's name, with "#N" for the Nth of siblings of the same name (N from 2), as the
+    /// editor's cloned sections have.
+    /// </summary>
+    private static string NameInPath(Transform child)
+    {
+        int n = child.parent.Cast<Transform>().TakeWhile(c => c != child).Count(c => c.name == child.name) + 1;
+        return n > 1 ? child.name + "#" + n : child.name;
+    }
+
+    /// <summary>
+    /// The object at a path of names from a scene root; an active match is preferred, and "Name#N"
+    /// takes the Nth of that name.
     /// </summary>
     public static GameObject Find(string path)
     {
         string[] names = path.Split('/');
         IEnumerable<Transform> candidates = SceneManager.GetActiveScene().GetRootGameObjects().Select(g => g.transform);
         Transform found = null;
-        foreach (string name in names)
+        foreach (string part in names)
         {
+            int hash = part.LastIndexOf('#');
+            int n = 0;
+            string name = hash > 0 && int.TryParse(part.Substring(hash + 1), out n) ? part.Substring(0, hash) : part;
             Transform[] matches = candidates.Where(c => c.name == name).ToArray();
-            found = matches.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? matches.FirstOrDefault();
+            found = n > 0 ? matches.ElementAtOrDefault(n - 1)
+                : matches.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? matches.FirstOrDefault();
             if (found == null)
             {
                 return null;
