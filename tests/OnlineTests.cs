@@ -135,7 +135,7 @@ public class OnlineTests : IDisposable
         SignIn("ann");
         s.Run("press Canvas/Main/Community");
         Until(s, () => !AsyncRequestScreen.Instance.IsShowing);
-        string[] titles = s.Run("show").Split('\n').Where(l => l.Contains("(Clone)/Title: ")).Select(l => l.Substring(l.IndexOf(": ") + 2)).ToArray();
+        string[] titles = s.Run("show").Split('\n').Where(l => l.Contains("CommunityLevel(Clone)") && l.Contains("/Title: ")).Select(l => l.Substring(l.IndexOf(": ") + 2)).ToArray();
         Assert.Equal(new[] { "Lake", "Hills", "Meh" }, titles);
         s.Run("press Canvas/Community/Lists/All/Scroll/Content/CommunityLevel(Clone)/Play");
         Until(s, () => Game.InstanceWithoutCreate != null && Game.InstanceWithoutCreate.IsPlaying);

@@ -109,7 +109,7 @@ public class ScenarioTests
         Assert.Empty(Units.GetUnitsWithTrait<Residence>());
         s.Run("press Canvas/Rules");
         string shown = s.Run("show");
-        foreach (string field in new[] { "BoolField(Clone)/Label: Public", "TextField(Clone)/Input: Robin", "TextArea(Clone)/Label: Description", "IntField(Clone)/Input: 50000", "TextArea(Clone)/Label: Welcome text", "TextArea(Clone)/Label: Congratulations text" })
+        foreach (string field in new[] { "BoolField(Clone)/Label: Public", "TextField(Clone)/Input: Robin", "TextArea(Clone)/Label: Description", "IntField(Clone)/Input: 50000", "TextArea(Clone)#2/Label: Welcome text", "TextArea(Clone)#3/Label: Congratulations text" })
         {
             Assert.Contains(Common + field, shown);
         }
