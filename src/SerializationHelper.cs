@@ -82,27 +82,19 @@ public static class SerializationHelper
 
     public static string SerializeColorMatrix(Color[,] matrix)
     {
-        var builder = new StringBuilder();
-        AppendSize(builder, matrix.GetLength(0), matrix.GetLength(1));
-        for (var x = 0; x < matrix.GetLength(0); x++)
-        {
-            for (var y = 0; y < matrix.GetLength(1); y++)
-            {
-                if (x > 0 || y > 0)
-                {
-                    builder.Append(',');
-                }
-                var color = matrix[x, y];
-                builder.Append(ToByte(color.r).ToString("X2"));
-                builder.Append(ToByte(color.g).ToString("X2"));
-                builder.Append(ToByte(color.b).ToString("X2"));
-                builder.Append(ToByte(color.a).ToString("X2"));
-            }
-        }
-        return builder.ToString();
+        return SerializeMatrix(matrix, color => ToByte(color.r).ToString("X2") + ToByte(color.g).ToString("X2")
+            + ToByte(color.b).ToString("X2") + ToByte(color.a).ToString("X2"));
     }
 
     public static string SerializeIntMatrix(int[,] matrix)
+    {
+        return SerializeMatrix(matrix, value => value.ToString(CultureInfo.InvariantCulture));
+    }
+
+    /// <summary>
+    /// "width;height;" then the cells, column by column, separated by commas.
+    /// </summary>
+    private static string SerializeMatrix<T>(T[,] matrix, Func<T, string> format)
     {
         var builder = new StringBuilder();
         AppendSize(builder, matrix.GetLength(0), matrix.GetLength(1));
@@ -114,7 +106,7 @@ public static class SerializationHelper
                 {
                     builder.Append(',');
                 }
-                builder.Append(matrix[x, y].ToString(CultureInfo.InvariantCulture));
+                builder.Append(format(matrix[x, y]));
             }
         }
         return builder.ToString();
