@@ -13,9 +13,9 @@ public static class Assets
     /// <summary>
     /// Ids of the terrain-editing tools, which saves, editor play and the scenario disable.
     /// </summary>
-    public static readonly int[] TerrainToolIds = { 40, 41, 42, 43, 44, 45, 50, 51 };
+    private static readonly int[] TerrainToolIds = { 40, 41, 42, 43, 44, 45, 50, 51 };
 
-    public static readonly string[] ProblemIds = { "Population", "Internet", "Phone", "Pollution", "Wind", "HighEnergy", "MediumEnergy", "LowEnergy" };
+    private static readonly string[] ProblemIds = { "Population", "Internet", "Phone", "Pollution", "Wind", "HighEnergy", "MediumEnergy", "LowEnergy" };
 
     private static readonly string[] ResourceNames =
     {
@@ -24,7 +24,6 @@ public static class Assets
     };
 
     public static Unit Tree { get; private set; }
-    public static Unit Rock { get; private set; }
     public static Unit Rubble { get; private set; }
     public static UnitProblem UnitProblem { get; private set; }
     public static RaisingText RaisingText { get; private set; }
@@ -84,14 +83,9 @@ public static class Assets
         return unit;
     }
 
-    private static T Get<T>(Unit unit) where T : Component
-    {
-        return unit.GetComponent<T>();
-    }
-
     private static void Energy(Unit unit, EnergyType type, int power)
     {
-        EnergyConsumer consumer = Get<EnergyConsumer>(unit);
+        EnergyConsumer consumer = unit.GetComponent<EnergyConsumer>();
         consumer.energyType = type;
         consumer.power = power;
     }
@@ -99,41 +93,41 @@ public static class Assets
     private static void RegisterUnits()
     {
         Unit house = NewUnit("House", "@unit_house", 100, 1, typeof(Residence), typeof(EnergyConsumer), typeof(InternetConsumer), typeof(PhoneConsumer), typeof(PollutionConsumer), typeof(LeaveRubble));
-        Get<Residence>(house).maxPopulation = 10;
+        house.GetComponent<Residence>().maxPopulation = 10;
         Energy(house, EnergyType.Low, 1);
-        Ui.Set(Get<InternetConsumer>(house), "useCable", true).isCritical = false;
-        Get<PhoneConsumer>(house).isCritical = false;
+        Ui.Set(house.GetComponent<InternetConsumer>(), "useCable", true).isCritical = false;
+        house.GetComponent<PhoneConsumer>().isCritical = false;
 
         Unit shop = NewUnit("Shop", "@unit_shop", 200, 1, typeof(Business), typeof(Profit), typeof(Maintenance), typeof(EnergyConsumer), typeof(InternetConsumer), typeof(LeaveRubble));
-        Get<Business>(shop).requiredPopulation = 5;
-        Ui.Set(Get<Profit>(shop), "profit", 20);
-        Ui.Set(Get<Profit>(shop), "profitType", ProfitType.Percentage);
-        Ui.Set(Get<Maintenance>(shop), "cost", 10);
+        shop.GetComponent<Business>().requiredPopulation = 5;
+        Ui.Set(shop.GetComponent<Profit>(), "profit", 20);
+        Ui.Set(shop.GetComponent<Profit>(), "profitType", ProfitType.Percentage);
+        Ui.Set(shop.GetComponent<Maintenance>(), "cost", 10);
         Energy(shop, EnergyType.Medium, 2);
-        Ui.Set(Get<InternetConsumer>(shop), "useCable", true).isCritical = false;
+        Ui.Set(shop.GetComponent<InternetConsumer>(), "useCable", true).isCritical = false;
 
         Unit factory = NewUnit("Factory", "@unit_factory", 500, 2, typeof(Business), typeof(Profit), typeof(Maintenance), typeof(PollutionSource), typeof(EnergyConsumer), typeof(UnitAnimation), typeof(LeaveRubble));
-        Get<Business>(factory).requiredPopulation = 20;
-        Ui.Set(Get<Profit>(factory), "profit", 5);
-        Ui.Set(Get<Maintenance>(factory), "cost", 50);
+        factory.GetComponent<Business>().requiredPopulation = 20;
+        Ui.Set(factory.GetComponent<Profit>(), "profit", 5);
+        Ui.Set(factory.GetComponent<Maintenance>(), "cost", 50);
         Pollution(factory, PollutionType.Ground, 20, 4);
         Energy(factory, EnergyType.High, 5);
 
         Unit plant = NewUnit("PowerPlant", "@unit_power_plant", 1000, 2, typeof(EnergySource), typeof(PollutionSource), typeof(Maintenance), typeof(LeaveRubble));
         Source(plant, EnergyType.High, 100);
         Pollution(plant, PollutionType.Air, 20, 5);
-        Ui.Set(Get<Maintenance>(plant), "cost", 100);
+        Ui.Set(plant.GetComponent<Maintenance>(), "cost", 100);
 
         Converter("Transformer", "@unit_transformer", EnergyType.High, EnergyType.Medium);
         Converter("SmallTransformer", "@unit_small_transformer", EnergyType.Medium, EnergyType.Low);
 
         Unit wind = NewUnit("WindTurbine", "@unit_wind_turbine", 300, 1, typeof(WindEnergySource), typeof(Maintenance), typeof(UnitAnimation));
         Source(wind, EnergyType.Low, 20);
-        Ui.Set(Get<Maintenance>(wind), "cost", 5);
+        Ui.Set(wind.GetComponent<Maintenance>(), "cost", 5);
 
         Unit solar = NewUnit("SolarPlant", "@unit_solar_plant", 600, 2, typeof(SolarEnergySource), typeof(Maintenance));
         Source(solar, EnergyType.Medium, 40);
-        Ui.Set(Get<Maintenance>(solar), "cost", 20);
+        Ui.Set(solar.GetComponent<Maintenance>(), "cost", 20);
 
         GameObject explosion = Host.NewPrefab("MeltdownExplosion");
         MeltdownExplosion blast = explosion.AddComponent<MeltdownExplosion>();
@@ -141,29 +135,29 @@ public static class Assets
         blast.endScale = 10f;
         Unit nuclear = NewUnit("NuclearPlant", "@unit_nuclear_plant", 5000, 3, typeof(EnergySource), typeof(Meltdown), typeof(Maintenance), typeof(LeaveRubble));
         Source(nuclear, EnergyType.High, 500);
-        Ui.Set(Get<Meltdown>(nuclear), "destroyRadius", 6);
-        Ui.Set(Get<Meltdown>(nuclear), "explosionPrefab", explosion);
-        Ui.Set(Get<Maintenance>(nuclear), "cost", 200);
+        Ui.Set(nuclear.GetComponent<Meltdown>(), "destroyRadius", 6);
+        Ui.Set(nuclear.GetComponent<Meltdown>(), "explosionPrefab", explosion);
+        Ui.Set(nuclear.GetComponent<Maintenance>(), "cost", 200);
 
         Unit filter = NewUnit("PollutionFilter", "@unit_pollution_filter", 300, 1, typeof(PollutionFilter), typeof(EnergyConsumer), typeof(Maintenance));
         Energy(filter, EnergyType.Low, 1);
-        Ui.Set(Get<Maintenance>(filter), "cost", 20);
+        Ui.Set(filter.GetComponent<Maintenance>(), "cost", 20);
 
         Unit park = NewUnit("Park", "@unit_park", 150, 1, typeof(HappinessSource), typeof(Maintenance));
-        Get<HappinessSource>(park).Radius = 4;
-        Ui.Set(Get<Maintenance>(park), "cost", 5);
+        park.GetComponent<HappinessSource>().Radius = 4;
+        Ui.Set(park.GetComponent<Maintenance>(), "cost", 5);
 
         Unit tower = NewUnit("PhoneTower", "@unit_phone_tower", 400, 1, typeof(PhoneSource), typeof(EnergyConsumer), typeof(Maintenance));
         Energy(tower, EnergyType.Low, 1);
-        Ui.Set(Get<Maintenance>(tower), "cost", 20);
+        Ui.Set(tower.GetComponent<Maintenance>(), "cost", 20);
 
         Unit provider = NewUnit("InternetProvider", "@unit_internet_provider", 500, 1, typeof(InternetSource), typeof(EnergyConsumer), typeof(Maintenance));
-        Ui.Set(Ui.Set(Get<InternetSource>(provider), "useCable", true), "useFiber", true);
+        Ui.Set(Ui.Set(provider.GetComponent<InternetSource>(), "useCable", true), "useFiber", true);
         Energy(provider, EnergyType.Medium, 2);
-        Ui.Set(Get<Maintenance>(provider), "cost", 30);
+        Ui.Set(provider.GetComponent<Maintenance>(), "cost", 30);
 
         Unit stop = NewUnit("BusStop", "@unit_bus_stop", 100, 1, typeof(TransportSource), typeof(Maintenance));
-        Ui.Set(Get<Maintenance>(stop), "cost", 5);
+        Ui.Set(stop.GetComponent<Maintenance>(), "cost", 5);
 
         Service("School", "@unit_school", ServiceType.Education);
         Service("FireStation", "@unit_fire_station", ServiceType.FireMen);
@@ -172,12 +166,11 @@ public static class Assets
 
         Tree = NewUnit("Tree", "@Tool_tree_name", 0, 1, typeof(Tree), typeof(TreeRandomizer));
         Prop(Tree);
-        TreeRandomizer randomizer = Get<TreeRandomizer>(Tree);
+        TreeRandomizer randomizer = Tree.GetComponent<TreeRandomizer>();
         randomizer.colors = new[] { new Color(0.2f, 0.5f, 0.2f), new Color(0.3f, 0.6f, 0.2f) };
         randomizer.leafRenderers = Tree.GetComponentsInChildren<Renderer>();
         randomizer.root = Tree.transform.GetChild(0).gameObject;
-        Rock = NewUnit("Rock", "@Tool_rock_name", 0, 1);
-        Prop(Rock).AutoBulldozable = false;
+        Prop(NewUnit("Rock", "@Tool_rock_name", 0, 1)).AutoBulldozable = false;
         Rubble = NewUnit("Rubble", "@word_rubble", 0, 1);
         Prop(Rubble);
     }
@@ -191,14 +184,14 @@ public static class Assets
 
     private static void Source(Unit unit, EnergyType type, int power)
     {
-        EnergySource source = Get<EnergySource>(unit);
+        EnergySource source = unit.GetComponent<EnergySource>();
         source.energyType = type;
         source.power = power;
     }
 
     private static void Pollution(Unit unit, PollutionType type, int max, int radius)
     {
-        PollutionSource source = Get<PollutionSource>(unit);
+        PollutionSource source = unit.GetComponent<PollutionSource>();
         source.pollutionType = type;
         source.Max = max;
         source.Radius = radius;
@@ -212,15 +205,15 @@ public static class Assets
         Unit unit = NewUnit(name, unitName, 200, 1, typeof(EnergyConverter), typeof(Maintenance));
         Energy(unit, from, 50);
         Source(unit, to, 50);
-        Ui.Set(Get<Maintenance>(unit), "cost", 10);
+        Ui.Set(unit.GetComponent<Maintenance>(), "cost", 10);
     }
 
     private static void Service(string name, string unitName, ServiceType type)
     {
         Unit unit = NewUnit(name, unitName, 800, 2, typeof(ServiceSource), typeof(EnergyConsumer), typeof(Maintenance), typeof(LeaveRubble));
-        Get<ServiceSource>(unit).ServiceType = type;
+        unit.GetComponent<ServiceSource>().ServiceType = type;
         Energy(unit, EnergyType.Low, 2);
-        Ui.Set(Get<Maintenance>(unit), "cost", 40);
+        Ui.Set(unit.GetComponent<Maintenance>(), "cost", 40);
     }
 
     private static void RegisterProblems()

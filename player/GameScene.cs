@@ -349,13 +349,11 @@ public static class GameBuilder
         Ui.Set(panel, "thumbnail", Ui.Add<Image>(t, "Thumbnail"));
         Ui.Set(panel, "unitInfoTooltip", Ui.Add<TooltipContent>(t, "Info"));
         Ui.Set(panel, "container", Ui.Child(t, "Entries"));
-        Ui.Set(panel, "costProfitLabel", Ui.Pro(t, "CostProfit"));
-        GameObject fake = Host.NewPrefab("Empty");
-        fake.AddComponent<RectTransform>();
+        Ui.Set(panel, "costProfitLabel", Ui.Add<TextMeshProUGUI>(t, "CostProfit"));
+        GameObject fake = Ui.Prefab("Empty");
         Ui.Set(panel, "fakePrefab", fake);
 
-        GameObject entry = Host.NewPrefab("Entry");
-        entry.AddComponent<RectTransform>();
+        GameObject entry = Ui.Prefab("Entry");
         entry.AddComponent<TooltipContent>();
         UnitProblemEntryGui gui = entry.AddComponent<UnitProblemEntryGui>();
         Ui.Set(gui, "background", entry.AddComponent<Image>());
@@ -384,16 +382,14 @@ public static class GameBuilder
         Ui.Set(panel, "scrollRect", Ui.Scroll(t, "Rules", out content));
         Ui.Set(panel, "container", content);
 
-        GameObject buttonPrefab = Host.NewPrefab("NewRule");
-        buttonPrefab.AddComponent<RectTransform>();
+        GameObject buttonPrefab = Ui.Prefab("NewRule");
         buttonPrefab.AddComponent<Image>();
         NewRuleButton rule = buttonPrefab.AddComponent<NewRuleButton>();
         rule.button = buttonPrefab.AddComponent<Button>();
         rule.label = Ui.Label(buttonPrefab.transform, "Text", string.Empty);
         Ui.Set(panel, "buttonPrefab", rule);
 
-        GameObject widgetPrefab = Host.NewPrefab("Rule");
-        widgetPrefab.AddComponent<RectTransform>();
+        GameObject widgetPrefab = Ui.Prefab("Rule");
         GameEditorComponentWidget widget = widgetPrefab.AddComponent<GameEditorComponentWidget>();
         Ui.Set(widget, "titleLabel", Ui.Label(widgetPrefab.transform, "Title", string.Empty));
         Ui.Set(widget, "icon", Ui.Add<Image>(widgetPrefab.transform, "Icon"));
@@ -402,7 +398,7 @@ public static class GameBuilder
         Ui.Set(widget, "gameEditorTextFieldPrefab", TextField("TextField"));
         Ui.Set(widget, "gameEditorTextAreaPrefab", TextField("TextArea"));
 
-        GameObject go = Field("IntField");
+        GameObject go = Ui.Prefab("IntField");
         GameEditorIntField intField = go.AddComponent<GameEditorIntField>();
         Ui.Set(intField, "label", Ui.Label(go.transform, "Label", string.Empty));
         Ui.Set(intField, "inputField", Ui.Input(go.transform, "Input"));
@@ -411,13 +407,13 @@ public static class GameBuilder
         Ui.Set(intField, "suffixLabel", Ui.Label(suffix.transform, "Text", string.Empty));
         Ui.Set(widget, "gameEditorIntFieldPrefab", intField);
 
-        go = Field("BoolField");
+        go = Ui.Prefab("BoolField");
         GameEditorBoolField boolField = go.AddComponent<GameEditorBoolField>();
         Ui.Set(boolField, "label", Ui.Label(go.transform, "Label", string.Empty));
         Ui.Set(boolField, "toggle", Ui.Toggle(go.transform, "Toggle", null));
         Ui.Set(widget, "gameEditorBoolFieldPrefab", boolField);
 
-        go = Field("SliderField");
+        go = Ui.Prefab("SliderField");
         GameEditorSliderField slider = go.AddComponent<GameEditorSliderField>();
         Ui.Set(slider, "label", Ui.Label(go.transform, "Label", string.Empty));
         Ui.Set(slider, "slider", Ui.Add<Slider>(go.transform, "Slider"));
@@ -427,16 +423,9 @@ public static class GameBuilder
         return panel;
     }
 
-    private static GameObject Field(string name)
-    {
-        GameObject go = Host.NewPrefab(name);
-        go.AddComponent<RectTransform>();
-        return go;
-    }
-
     private static GameEditorTextField TextField(string name)
     {
-        GameObject go = Field(name);
+        GameObject go = Ui.Prefab(name);
         GameEditorTextField field = go.AddComponent<GameEditorTextField>();
         Ui.Set(field, "label", Ui.Label(go.transform, "Label", string.Empty));
         Ui.Set(field, "inputField", Ui.Input(go.transform, "Input"));
@@ -457,8 +446,8 @@ public static class GameBuilder
         saves.rowPrefab = MenuBuilder.SaveRow(true);
         Button save = Ui.Button(t, "Save", "@word_save");
         SaveLoadButton saver = save.gameObject.AddComponent<SaveLoadButton>();
-        Ui.On(save.onClick, saver.SaveNew);
-        Ui.On(saver.OnSaveComplete, saves.Refresh);
+        save.onClick.AddPersistentListener(saver.SaveNew);
+        saver.OnSaveComplete.AddPersistentListener(saves.Refresh);
         return pause;
     }
 }

@@ -111,8 +111,7 @@ public static class MenuBuilder
     /// </summary>
     public static SaveLoadButton SaveRow(bool canOverwrite)
     {
-        GameObject go = Host.NewPrefab("Save");
-        go.AddComponent<RectTransform>();
+        GameObject go = Ui.Prefab("Save");
         SaveLoadButton row = go.AddComponent<SaveLoadButton>();
         row.titleLabel = Ui.Label(go.transform, "Title", string.Empty);
         row.dateLabel = Ui.Label(go.transform, "Date", string.Empty);
@@ -168,8 +167,7 @@ public static class MenuBuilder
             Ui.Toggle(group.transform, "Hard", "@word_hard", false, group)
         };
         screen.content = Ui.Child(t, "Levels").transform;
-        GameObject item = Host.NewPrefab("Level");
-        item.AddComponent<RectTransform>();
+        GameObject item = Ui.Prefab("Level");
         item.AddComponent<Image>();
         screen.itemPrefab = item.AddComponent<Button>();
         Ui.Label(item.transform, "Title", string.Empty);
@@ -251,7 +249,7 @@ public static class MenuBuilder
         all.gameObject.AddComponent<ToggleText>();
         mine.gameObject.AddComponent<ToggleText>();
         TabInactiveClick inactive = mine.gameObject.AddComponent<TabInactiveClick>();
-        Ui.On(inactive.onClick, signIn.Show);
+        inactive.onClick.AddPersistentListener(signIn.Show);
         EditorLevelListWidgetItem item = CommunityItem();
         TabManager manager = tabs.gameObject.AddComponent<TabManager>();
         Ui.Set(manager, "bodies", new[] { LevelList(lists.transform, "All", false, item), LevelList(lists.transform, "Mine", true, item) });
@@ -276,8 +274,7 @@ public static class MenuBuilder
 
     private static EditorLevelListWidgetItem CommunityItem()
     {
-        GameObject go = Host.NewPrefab("CommunityLevel");
-        go.AddComponent<RectTransform>();
+        GameObject go = Ui.Prefab("CommunityLevel");
         go.AddComponent<TooltipContent>();
         EditorLevelListWidgetItem item = go.AddComponent<EditorLevelListWidgetItem>();
         Transform t = go.transform;

@@ -28,10 +28,6 @@ public static class Program
         while (!session.Quit && (line = Console.ReadLine()) != null)
         {
             Console.Write(session.Run(line));
-            if (line.Trim() == "quit")
-            {
-                break;
-            }
         }
         return 0;
     }

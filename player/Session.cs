@@ -21,7 +21,7 @@ public class Session
 
     private GameObject hovered;
 
-    public Session(string dataDir = null, bool offline = false, int seed = 1)
+    public Session(string dataDir = null, bool offline = false)
     {
         Host.Reset();
         ResetStatics();
@@ -31,7 +31,7 @@ public class Session
         Application.persistentDataPath = dataDir ?? Path.Combine(Path.GetTempPath(), "player-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(Application.persistentDataPath);
         Application.internetReachability = offline ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
-        UnityEngine.Random.InitState(seed);
+        UnityEngine.Random.InitState(1);
         Assets.Register();
         SceneManager.RegisterScene("Menu", MenuBuilder.Build);
         SceneManager.RegisterScene("Game", GameBuilder.Build);
@@ -63,12 +63,12 @@ public class Session
     }
 
     /// <summary>
-    /// Plays GameSetup.ForSandbox through Game.Play, waits until the game has started and closes
-    /// the start message.
+    /// Plays a 32 x 32 sandbox (GameSetup.ForSandbox) through Game.Play, waits until the game has
+    /// started and closes the start message.
     /// </summary>
-    public Session StartSandbox(string title = "Test", int size = 32, bool unlimitedMoney = false, int budget = 100000)
+    public Session StartSandbox(string title = "Test", int budget = 100000)
     {
-        Game.Play(GameSetup.ForSandbox(title, size, unlimitedMoney, budget));
+        Game.Play(GameSetup.ForSandbox(title, 32, false, budget));
         for (int i = 0; i < 200 && (Game.InstanceWithoutCreate == null || !Game.InstanceWithoutCreate.IsPlaying); i++)
         {
             Host.Frame(Step);
@@ -316,7 +316,7 @@ public class Session
     /// "PATH: text". Inactive objects, screens their animator has not brought in and groups faded
     /// out show nothing.
     /// </summary>
-    public string Show()
+    private string Show()
     {
         StringBuilder sb = new StringBuilder();
         foreach (GameObject root in SceneManager.GetActiveScene().GetRootGameObjects())

@@ -8,11 +8,6 @@ using UnityEngine;
 public class AgentLayer : CityLayer
 {
     /// <summary>
-    /// A car's look; an empty object is used when it is not set.
-    /// </summary>
-    public GameObject carPrefab;
-
-    /// <summary>
     /// Tiles a second.
     /// </summary>
     public float speed = 2f;
@@ -20,11 +15,6 @@ public class AgentLayer : CityLayer
     private readonly List<Car> cars = new List<Car>();
     private GraphLayer roads;
     private TerrainLayer terrain;
-
-    public int Count
-    {
-        get { return this.cars.Count; }
-    }
 
     public override void InitializeLayer(City city, Dictionary<string, object> data)
     {
@@ -52,7 +42,7 @@ public class AgentLayer : CityLayer
         {
             var start = this.roads.GetRandomNode();
             var car = new Car();
-            car.Body = this.carPrefab != null ? Instantiate(this.carPrefab) : new GameObject("Car");
+            car.Body = new GameObject("Car");
             car.Body.transform.parent = this.transform;
             car.Path = new List<TileIndex> { start.Tile };
             this.cars.Add(car);
@@ -122,8 +112,8 @@ public class AgentLayer : CityLayer
     private void NewPath(Car car, TileIndex from)
     {
         var destination = this.roads.GetRandomNode();
-        var path = this.roads.HasNode(from.X, from.Y) ? this.roads.GetPath(from, destination.Tile) : null;
-        car.Path = path != null && path.Count > 0 ? path : new List<TileIndex> { destination.Tile };
+        var path = this.roads.GetPath(from, destination.Tile);
+        car.Path = path.Count > 0 ? path : new List<TileIndex> { destination.Tile };
         car.Step = 0;
     }
 

@@ -63,8 +63,7 @@ public class ChooseScenarioScreen : BaseScreen
                         break;
                     case "Cleared":
                         // ScenarioEndMessage sets the pref to 1 when the level is won.
-                        string key = "Cleared_" + level.Id;
-                        child.gameObject.SetActive(PlayerPrefs.HasKey(key) && PlayerPrefs.GetInt(key) == 1);
+                        child.gameObject.SetActive(PlayerPrefs.GetInt("Cleared_" + level.Id) == 1);
                         break;
                 }
             }

@@ -108,11 +108,6 @@ public class City : MonoBehaviour
     /// </summary>
     public void DestroyLayers(IEnumerable<TileIndex> tiles, string[] destroyLayers)
     {
-        if (destroyLayers == null)
-        {
-            return;
-        }
-
         var array = tiles.ToArray();
         foreach (var name in destroyLayers)
         {

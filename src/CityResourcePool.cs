@@ -13,10 +13,6 @@ public class CityResourcePool
     [NonSerialized]
     private List<CityResourceBin> bins = new List<CityResourceBin>();
 
-    public CityResourcePool()
-    {
-    }
-
     public List<CityResourceBin> CityResourceBins
     {
         get { return this.bins; }

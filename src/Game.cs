@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MiniJSON;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -200,7 +199,8 @@ public class Game : MonoSingleton<Game>
         // A Game scene loaded without Game.Play gets a sandbox of the setup's default size and budget.
         if (GameSetup.Current == null)
         {
-            GameSetup.Current = GameSetup.ForSandbox(null, 128, false, 500000);
+            GameSetup defaults = new GameSetup();
+            GameSetup.Current = GameSetup.ForSandbox(null, defaults.TerrainSize, false, defaults.Budget);
         }
         this.setup = GameSetup.Current;
 
@@ -234,10 +234,6 @@ public class Game : MonoSingleton<Game>
             }
         }
 
-        if (this.pauseScreen.Resume == null)
-        {
-            this.pauseScreen.Resume = new UnityEvent();
-        }
         this.pauseScreen.Resume.AddListener(this.OnResume);
 
         ToolMemento memento = this.setup.toolMemento;
@@ -249,9 +245,5 @@ public class Game : MonoSingleton<Game>
         MonoSingleton<ScreenFader>.Instance.FadeIn();
         this.isPlaying = true;
         this.gui.Initialize(memento);
-        if (behaviours != null && this.setup.SetupType == GameSetupType.Editor)
-        {
-            this.gui.InitializeEditor();
-        }
     }
 }

@@ -68,7 +68,8 @@ public class GameGui : MonoBehaviour
 
     /// <summary>
     /// Builds the toolbar, leaving out every tool that is switched off or whose id the memento
-    /// disables, and every group left without tools.
+    /// disables, and every group left without tools; in the editor also fills the level behaviours
+    /// panel from the city's LevelBehaviours.
     /// </summary>
     public void Initialize(ToolMemento toolMemento)
     {
@@ -83,15 +84,12 @@ public class GameGui : MonoBehaviour
             ToolGroup captured = group;
             this.AddButton(this.groupButtons, group.name, group.name, group.tooltip, () => this.OpenGroup(captured));
         }
-        this.editorButton.gameObject.SetActive(MonoSingleton<Game>.Instance.Setup.SetupType == GameSetupType.Editor);
-    }
-
-    /// <summary>
-    /// Fills the level behaviours panel from the editor's LevelBehaviours.
-    /// </summary>
-    public void InitializeEditor()
-    {
-        this.levelBehavioursPanel.Initialize();
+        bool isEditor = MonoSingleton<Game>.Instance.Setup.SetupType == GameSetupType.Editor;
+        this.editorButton.gameObject.SetActive(isEditor);
+        if (isEditor)
+        {
+            this.levelBehavioursPanel.Initialize();
+        }
     }
 
     /// <summary>

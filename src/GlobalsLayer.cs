@@ -7,7 +7,6 @@ using System.Collections.Generic;
 public class GlobalsLayer : CityLayer
 {
     private bool isLoading;
-    private bool started;
 
     public override void InitializeLayer(City city, Dictionary<string, object> data)
     {
@@ -17,16 +16,10 @@ public class GlobalsLayer : CityLayer
 
     /// <summary>
     /// Started here rather than in InitializeLayer because they register with the Time layer and
-    /// look up other layers. A second Initialize of the city does not start them twice.
+    /// look up other layers.
     /// </summary>
     public override void PostInitializeLayer()
     {
-        if (this.started)
-        {
-            return;
-        }
-
-        this.started = true;
         foreach (var behaviour in this.GetComponents<GameBehaviour>())
         {
             behaviour.RunOnBehaviourStart(this.isLoading);

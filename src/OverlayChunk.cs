@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// A copy of a terrain chunk's surface, lifted a little, that shows the current overlay texture
-/// (one texel a tile). The terrain turns its renderer on and off.
+/// (one texel a tile). The terrain turns its renderer on and off; the mesh is built in the
+/// LateUpdate after SetDirty.
 /// </summary>
 public class OverlayChunk : MonoBehaviour
 {
@@ -31,7 +32,6 @@ public class OverlayChunk : MonoBehaviour
         var meshRenderer = go.AddComponent<MeshRenderer>();
         meshRenderer.sharedMaterial = terrain.overlayMaterial;
         meshRenderer.enabled = false;
-        chunk.Rebuild();
         return chunk;
     }
 

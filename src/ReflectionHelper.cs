@@ -4,7 +4,8 @@ using System.Linq;
 using System.Reflection;
 
 /// <summary>
-/// Reflection calls of the level editor; attributes are looked up with inheritance.
+/// Reflection calls of the level editor; GetCustomAttribute and GetPropertiesWithAttribute look
+/// attributes up with inheritance.
 /// </summary>
 public static class ReflectionHelper
 {

@@ -40,19 +40,13 @@ public class SaveLoadButton : BaseSaveLoadButton
 
     public void SaveNew()
     {
-        CreateSavesFolder();
+        // SaveData.Save writes into persistentDataPath/Saves without creating it.
+        Directory.CreateDirectory(Application.persistentDataPath + "/Saves");
         SaveGame(null);
     }
 
     public void SaveOver()
     {
-        CreateSavesFolder();
         SaveGame(saveData.path);
-    }
-
-    // SaveData.Save writes into persistentDataPath/Saves without creating it.
-    private void CreateSavesFolder()
-    {
-        Directory.CreateDirectory(Application.persistentDataPath + "/Saves");
     }
 }

@@ -97,7 +97,10 @@ public static class SerializationHelper
     private static string SerializeMatrix<T>(T[,] matrix, Func<T, string> format)
     {
         var builder = new StringBuilder();
-        AppendSize(builder, matrix.GetLength(0), matrix.GetLength(1));
+        builder.Append(matrix.GetLength(0).ToString(CultureInfo.InvariantCulture));
+        builder.Append(';');
+        builder.Append(matrix.GetLength(1).ToString(CultureInfo.InvariantCulture));
+        builder.Append(';');
         for (var x = 0; x < matrix.GetLength(0); x++)
         {
             for (var y = 0; y < matrix.GetLength(1); y++)
@@ -110,14 +113,6 @@ public static class SerializationHelper
             }
         }
         return builder.ToString();
-    }
-
-    private static void AppendSize(StringBuilder builder, int width, int height)
-    {
-        builder.Append(width.ToString(CultureInfo.InvariantCulture));
-        builder.Append(';');
-        builder.Append(height.ToString(CultureInfo.InvariantCulture));
-        builder.Append(';');
     }
 
     private static int ToByte(float value)

@@ -14,11 +14,6 @@ public class TerrainBorder : MonoBehaviour
 
     public void Initialize()
     {
-        if (this.terrain == null)
-        {
-            this.terrain = this.GetComponentInParent<TerrainLayer>();
-        }
-
         var meshFilter = this.GetComponent<MeshFilter>();
         if (meshFilter == null)
         {

@@ -39,16 +39,6 @@ public struct TileIndex : IEquatable<TileIndex>
         return (this.x * 397) ^ this.y;
     }
 
-    public static bool operator ==(TileIndex a, TileIndex b)
-    {
-        return a.Equals(b);
-    }
-
-    public static bool operator !=(TileIndex a, TileIndex b)
-    {
-        return !a.Equals(b);
-    }
-
     public override string ToString()
     {
         return "(" + this.x + ", " + this.y + ")";

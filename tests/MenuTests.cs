@@ -96,22 +96,14 @@ public class MenuTests
     }
 
     [Fact]
-    public void SavingWritesADatedSandboxFileAndListsIt()
+    public void SavingWritesADatedSandboxFileAndOverwriteAsksFirst()
     {
         string data = NewData();
         Session s = Paused(data);
         s.Run("press Canvas/Pause/Save");
-        Assert.Matches(@"^\d{4}-\d\d-\d\d-\d\d-\d\d-\d\dZ-Sandbox\.sav$", Assert.Single(Saves(data)));
+        string old = Assert.Single(Saves(data));
+        Assert.Matches(@"^\d{4}-\d\d-\d\d-\d\d-\d\d-\d\dZ-Sandbox\.sav$", old);
         Assert.Contains("Canvas/Pause/Saves/Rows/Save(Clone)/Title: Town", s.Run("show"));
-    }
-
-    [Fact]
-    public void OverwriteAsksFirstAndReplacesTheRowFile()
-    {
-        string data = NewData();
-        Session s = Paused(data);
-        s.Run("press Canvas/Pause/Save");
-        string old = Saves(data)[0];
         Thread.Sleep(1100);
         s.Run("press Canvas/Pause/Saves/Rows/Save(Clone)/Overwrite");
         Assert.Contains("Canvas/Alert/Box/Message: Save over this game?", s.Run("show"));

@@ -45,20 +45,6 @@ public class OnlineTests : IDisposable
     }
 
     [Fact]
-    public void RegisterSignsInAndClosesTheScreen()
-    {
-        var s = Open();
-        s.Run("press Canvas/Main/SignIn");
-        s.Run("press " + Auth + "Tabs/RegisterTab");
-        s.Run("type " + Auth + "Register/Username ann");
-        s.Run("type " + Auth + "Register/Email ann@x.org");
-        s.Run("type " + Auth + "Register/Password pw");
-        s.Run("press " + Auth + "Register/Submit");
-        Until(s, () => !Screen().IsShowing);
-        Assert.Equal("ann", UserAuthentication.Username);
-    }
-
-    [Fact]
     public void SignInSendsNothingEmptyShowsErrorsThenRunsTheCallback()
     {
         Register("ann");
@@ -79,7 +65,7 @@ public class OnlineTests : IDisposable
     }
 
     [Fact]
-    public void RecoverAndRegisterAnswerInTheirTabs()
+    public void RecoverAndRegisterAnswerInTheirTabsAndRegisterSignsIn()
     {
         Register("ann");
         var s = Open();
@@ -98,6 +84,10 @@ public class OnlineTests : IDisposable
         s.Run("press " + Auth + "Register/Submit");
         Until(s, () => s.Run("show").Contains("Register/Feedback: That email is already registered."));
         Assert.Equal(string.Empty, UserAuthentication.Username);
+        s.Run("type " + Auth + "Register/Email bob@x.org");
+        s.Run("press " + Auth + "Register/Submit");
+        Until(s, () => !Screen().IsShowing);
+        Assert.Equal("bob", UserAuthentication.Username);
     }
 
     [Fact]

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -38,11 +37,6 @@ public class ScenarioTests
         set(objective);
         objective.RunOnBehaviourStart(false);
         return objective;
-    }
-
-    private static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
     }
 
     /// <summary>
@@ -250,8 +244,8 @@ public class ScenarioTests
         DisasterObjective disaster = Add<DisasterObjective>(o =>
         {
             o.ObjectiveId = "Disaster";
-            Set(o, "populationTrigger", 20);
-            Set(o, "goodMessage", InformationBoxContent.MakeOnePageMessage("@word_congratulations", string.Empty));
+            Ui.Set(o, "populationTrigger", 20);
+            Ui.Set(o, "goodMessage", InformationBoxContent.MakeOnePageMessage("@word_congratulations", string.Empty));
         });
         People(s, 1, 10);
         s.Wait(40);

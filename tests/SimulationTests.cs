@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -191,11 +190,11 @@ public class SimulationTests
         AgentLayer traffic = L<AgentLayer>("Traffic");
         s.Wait(25);
         Assert.True(C.Population > 0);
-        Assert.Equal(0, traffic.Count);
+        Assert.Equal(0, traffic.transform.childCount);
         Use(s, "Roads", "Road");
         s.Run("drag 0 10 20 10");
         s.Wait(12);
-        Assert.True(traffic.Count > 0);
+        Assert.True(traffic.transform.childCount > 0);
         Transform car = traffic.transform.GetChild(0);
         Vector3 before = car.position;
         s.Wait(0.5f);
@@ -212,7 +211,7 @@ public class SimulationTests
         Add("House", 20, 10);
         Use(s, "Roads", "Road");
         s.Run("drag 10 14 10 18");
-        typeof(Meltdown).GetField("doMeltdown", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(plant.GetComponent<Meltdown>(), true);
+        Ui.Set(plant.GetComponent<Meltdown>(), "doMeltdown", true);
         s.Wait(15);
         Assert.Equal("Rubble", At(14, 10).PrefabName);
         Assert.Equal("Rubble", At(11, 11).PrefabName);

@@ -19,9 +19,9 @@ public class ToolTests
     /// <summary>
     /// A sandbox on flat dry ground at height 1.
     /// </summary>
-    private static Session Start(int budget = 100000)
+    private static Session Start()
     {
-        Session s = new Session().StartSandbox(budget: budget);
+        Session s = new Session().StartSandbox();
         for (int x = 0; x < C.Size; x++)
         {
             for (int y = 0; y < C.Size; y++)
@@ -304,7 +304,7 @@ public class ToolTests
     }
 
     [Fact]
-    public void MementoHidesToolsAndEditorGetsTheCommonRules()
+    public void MementoHidesTools()
     {
         Session s = new Session();
         GameSetup setup = GameSetup.ForSandbox("M", 32, false, 1000);
@@ -318,13 +318,5 @@ public class ToolTests
         Assert.Contains("Tools/Shop", shown);
         Assert.DoesNotContain("Groups/Disasters", shown);
         Assert.Equal(1000, C.Money);
-
-        Game.Play(GameSetup.ForEditorNew("Ed", 32));
-        s.Wait(2f);
-        LevelBehaviours rules = C.GetComponentInChildren<LevelBehaviours>();
-        Assert.NotNull(rules.GetComponent<DecoratorCommon>());
-        Assert.NotNull(rules.GetComponent<ScenarioEndMessage>());
-        Assert.Contains("Canvas/Hud/Title: Ed", s.Run("show"));
-        Assert.True(G.gui.editorButton.gameObject.activeSelf);
     }
 }

@@ -97,11 +97,7 @@ namespace LevelServerStub
             {
                 body = reader.ReadToEnd();
             }
-            var fields = ParseForm(context.Request.Url.Query.TrimStart('?'));
-            foreach (var pair in ParseForm(body))
-            {
-                fields[pair.Key] = pair.Value;
-            }
+            var fields = ParseForm(body);
             string action = context.Request.Url.AbsolutePath.Trim('/');
             JsonObject answer;
             lock (gate)
@@ -109,17 +105,12 @@ namespace LevelServerStub
                 answer = Handle(action, fields);
             }
             bool failed = (string)answer["type"] == "error";
-            context.Response.StatusCode = !failed ? 200 : IsAction(action) ? 400 : 404;
+            context.Response.StatusCode = failed ? 400 : 200;
             context.Response.ContentType = "application/json; charset=utf-8";
             byte[] bytes = Encoding.UTF8.GetBytes(answer.ToJsonString());
             context.Response.ContentLength64 = bytes.Length;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
-        }
-
-        private static bool IsAction(string action)
-        {
-            return action == "register" || action == "login" || action == "recover" || action == "levels" || action == "level" || action == "vote";
         }
 
         private JsonObject Handle(string action, Dictionary<string, string> fields)
@@ -301,9 +292,9 @@ namespace LevelServerStub
 
         /// <summary>
         /// Reads what the list shows from a .sav file as SaveData writes it (Title, Author,
-        /// Thumbnail, and Data: the city, base64 of its compressed JSON or plain JSON). The
-        /// description and public flag are the city's own fields, found by name; an unreadable file
-        /// or city gives blanks and a public level.
+        /// Thumbnail, and Data: the city, base64 of its gzipped JSON or plain JSON). The description,
+        /// the public flag and, for a save without a title, the title are the city's Description,
+        /// IsPublic and Title; an unreadable file or city gives blanks and a public level.
         /// </summary>
         private static LevelInfo Describe(string path)
         {
@@ -320,21 +311,15 @@ namespace LevelServerStub
                     {
                         using (var cityDoc = JsonDocument.Parse(city))
                         {
-                            foreach (var property in cityDoc.RootElement.EnumerateObject())
+                            JsonElement isPublic;
+                            info.Description = Text(cityDoc.RootElement, "Description");
+                            if (info.Title == "")
                             {
-                                string name = property.Name.ToLowerInvariant();
-                                if (name == "description" && property.Value.ValueKind == JsonValueKind.String)
-                                {
-                                    info.Description = property.Value.GetString();
-                                }
-                                else if (name == "title" && info.Title == "" && property.Value.ValueKind == JsonValueKind.String)
-                                {
-                                    info.Title = property.Value.GetString();
-                                }
-                                else if (name.Contains("public"))
-                                {
-                                    info.IsPublic = IsTrue(property.Value);
-                                }
+                                info.Title = Text(cityDoc.RootElement, "Title");
+                            }
+                            if (cityDoc.RootElement.TryGetProperty("IsPublic", out isPublic))
+                            {
+                                info.IsPublic = isPublic.ValueKind == JsonValueKind.True;
                             }
                         }
                     }
@@ -350,18 +335,6 @@ namespace LevelServerStub
             return info;
         }
 
-        private static bool IsTrue(JsonElement value)
-        {
-            switch (value.ValueKind)
-            {
-                case JsonValueKind.True: return true;
-                case JsonValueKind.False: return false;
-                case JsonValueKind.Number: return value.GetDouble() > 0;
-                case JsonValueKind.String: return value.GetString() == "1" || string.Equals(value.GetString(), "true", StringComparison.OrdinalIgnoreCase);
-                default: return true;
-            }
-        }
-
         private static string Text(JsonElement element, string key)
         {
             JsonElement value;
@@ -369,35 +342,18 @@ namespace LevelServerStub
         }
 
         /// <summary>
-        /// The city as the game stores it: plain JSON, or base64 of gzip, zlib or deflate data
-        /// (whichever reads).
+        /// The city as the game stores it (SaveData.Compress, ZipHelper): plain JSON, or base64 of
+        /// gzipped UTF-8 text.
         /// </summary>
         private static string Inflate(string data)
         {
             if (data == "") return null;
             if (data.StartsWith("{")) return data;
-            byte[] bytes = Convert.FromBase64String(data);
-            foreach (Func<Stream, Stream> open in new Func<Stream, Stream>[]
+            using (var input = new GZipStream(new MemoryStream(Convert.FromBase64String(data)), CompressionMode.Decompress))
+            using (var reader = new StreamReader(input, Encoding.UTF8))
             {
-                s => new GZipStream(s, CompressionMode.Decompress),
-                s => new ZLibStream(s, CompressionMode.Decompress),
-                s => new DeflateStream(s, CompressionMode.Decompress),
-            })
-            {
-                try
-                {
-                    using (var input = open(new MemoryStream(bytes)))
-                    using (var reader = new StreamReader(input, Encoding.UTF8))
-                    {
-                        string text = reader.ReadToEnd();
-                        if (text.StartsWith("{")) return text;
-                    }
-                }
-                catch (Exception)
-                {
-                }
+                return reader.ReadToEnd();
             }
-            return null;
         }
     }
 }
