@@ -283,8 +283,8 @@ public static class MenuBuilder
         Ui.Set(item, "thumbnailImage", Ui.Add<RawImage>(t, "Thumbnail"));
         RatingWidget rating = Ui.Add<RatingWidget>(t, "Rating");
         Ui.Set(rating, "ratingLabel", Ui.Label(rating.transform, "Total", string.Empty));
-        Ui.Set(rating, "upVoted", Ui.Label(rating.transform, "Up", "+").gameObject);
-        Ui.Set(rating, "downVoted", Ui.Label(rating.transform, "Down", "-").gameObject);
+        Ui.Set(rating, "upVoted", Ui.Label(Ui.Button(rating.transform, "Up", "+", rating.VoteUp).transform, "Voted", "*").gameObject);
+        Ui.Set(rating, "downVoted", Ui.Label(Ui.Button(rating.transform, "Down", "-", rating.VoteDown).transform, "Voted", "*").gameObject);
         Ui.Set(item, "ratingWidget", rating);
         Ui.Set(item, "playButton", Ui.Button(t, "Play", "@word_play"));
         Ui.Set(item, "editButton", Ui.Button(t, "Edit", "@word_edit"));

@@ -96,6 +96,15 @@ public static class WebRequests
         Send(owner, "recover", new Dictionary<string, string> { { "email", email } }, callback);
     }
 
+    /// <summary>
+    /// The player's vote on a level: 1 up, -1 down, 0 none. The answer's rating is the level's new
+    /// total.
+    /// </summary>
+    public static void Vote(MonoBehaviour owner, int levelId, string username, string token, int rating, Action<string> callback)
+    {
+        Send(owner, "vote", new Dictionary<string, string> { { "username", username }, { "token", token }, { "id", levelId.ToString() }, { "rating", rating.ToString() } }, callback);
+    }
+
     private static async Task<string> Post(string url, Dictionary<string, string> fields)
     {
         try

@@ -148,12 +148,54 @@ public class OnlineTests : IDisposable
         string shown = s.Run("show");
         Assert.Contains(row + "Author: bob", shown);
         Assert.Contains(row + "Rating/Total: 1", shown);
-        Assert.Contains(row + "Rating/Down: -", shown);
-        Assert.DoesNotContain(row + "Rating/Up", shown);
+        Assert.Contains(row + "Rating/Down/Voted: *", shown);
+        Assert.DoesNotContain(row + "Rating/Up/Voted", shown);
         Assert.NotNull(Session.Find(row + "Thumbnail").GetComponent<RawImage>().texture);
         Assert.Equal("Hills text", Session.Find(row.TrimEnd('/')).GetComponent<TooltipContent>().text);
         s.Run("press Canvas/Community/Lists/Tabs/MineTab");
         Assert.Contains("Canvas/Community/Lists/Mine/Scroll/Content/CommunityLevel(Clone)/Title: Draft", s.Run("show"));
+    }
+
+    [Fact]
+    public void PlayersVoteFromTheRowAgainToTakeItBackAndOfflineShowsTheMessage()
+    {
+        Level("1.sav", "bob", "Hills", true);
+        Level("2.sav", "bob", "Lake", true);
+        const string row = "Canvas/Community/Lists/All/Scroll/Content/CommunityLevel(Clone)";
+        var s = Open();
+        SignIn("ann");
+        s.Run("press Canvas/Main/Community");
+        Until(s, () => !AsyncRequestScreen.Instance.IsShowing);
+        Vote(s, row + "/Rating/Up");
+        Vote(s, row + "#2/Rating/Down");
+        string shown = s.Run("show");
+        Assert.Contains(row + "/Rating/Total: 1", shown);
+        Assert.Contains(row + "/Rating/Up/Voted: *", shown);
+        Assert.Contains(row + "#2/Rating/Total: -1", shown);
+        Assert.Contains(row + "#2/Rating/Down/Voted: *", shown);
+        s.Run("press Canvas/Community/Close");
+        SignIn("eve");
+        s.Run("press Canvas/Main/Community");
+        Until(s, () => !AsyncRequestScreen.Instance.IsShowing);
+        Assert.DoesNotContain("/Voted", s.Run("show"));
+        Vote(s, row + "/Rating/Up");
+        Assert.Contains(row + "/Rating/Total: 2", s.Run("show"));
+        Vote(s, row + "/Rating/Up");
+        Vote(s, row + "#2/Rating/Down");
+        s = Open();
+        s.Run("press Canvas/Main/Community");
+        Until(s, () => !AsyncRequestScreen.Instance.IsShowing);
+        shown = s.Run("show");
+        Assert.Contains(row + "/Rating/Total: 1", shown);
+        Assert.DoesNotContain(row + "/Rating/Up/Voted", shown);
+        Assert.Contains(row + "#2/Rating/Total: -2", shown);
+        Assert.Contains(row + "#2/Rating/Down/Voted: *", shown);
+        server.Dispose();
+        Vote(s, row + "/Rating/Down");
+        shown = s.Run("show");
+        Assert.Contains("Canvas/Alert/Box/Message: You are offline.", shown);
+        Assert.Contains(row + "/Rating/Total: 1", shown);
+        Assert.DoesNotContain(row + "/Rating/Down/Voted", shown);
     }
 
     [Fact]
@@ -220,6 +262,12 @@ public class OnlineTests : IDisposable
             s.Wait(Session.Step);
             Thread.Sleep(1);
         }
+    }
+
+    private static void Vote(Session s, string button)
+    {
+        s.Run("press " + button);
+        Until(s, () => !AsyncRequestScreen.Instance.IsShowing);
     }
 
     private Dictionary<string, object> Post(string action, params string[] fields)

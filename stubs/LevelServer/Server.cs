@@ -204,8 +204,9 @@ namespace LevelServerStub
         }
 
         /// <summary>
-        /// The game sends no votes; this lets a signed-in player rate a level. A vote is any whole
-        /// number, and a level's rating is the sum of its votes.
+        /// A signed-in player's vote on a level, as RatingWidget sends it (1, -1, or 0 to take it
+        /// back). A vote is any whole number; a level's rating is the sum of its votes, and the
+        /// answer gives the new one.
         /// </summary>
         private JsonObject Vote(string username, string token, string id, string rating)
         {
