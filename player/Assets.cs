@@ -147,9 +147,15 @@ public static class Assets
         park.GetComponent<HappinessSource>().Radius = 4;
         Ui.Set(park.GetComponent<Maintenance>(), "cost", 5);
 
-        Unit tower = NewUnit("PhoneTower", "@unit_phone_tower", 400, 1, typeof(PhoneSource), typeof(EnergyConsumer), typeof(Maintenance));
-        Energy(tower, EnergyType.Low, 1);
-        Ui.Set(tower.GetComponent<Maintenance>(), "cost", 20);
+        string[] towers = { "PhoneTower", "PhoneTowerB", "PhoneTowerC" };
+        string[] towerNames = { "@unit_phone_tower", "@unit_phone_tower_b", "@unit_phone_tower_c" };
+        for (int i = 0; i < towers.Length; i++)
+        {
+            Unit tower = NewUnit(towers[i], towerNames[i], 400, 1, typeof(PhoneSource), typeof(EnergyConsumer), typeof(Maintenance));
+            tower.GetComponent<PhoneSource>().Frequency = (PhoneFrequency)i;
+            Energy(tower, EnergyType.Low, 1);
+            Ui.Set(tower.GetComponent<Maintenance>(), "cost", 20);
+        }
 
         Unit provider = NewUnit("InternetProvider", "@unit_internet_provider", 500, 1, typeof(InternetSource), typeof(EnergyConsumer), typeof(Maintenance));
         Ui.Set(Ui.Set(provider.GetComponent<InternetSource>(), "useCable", true), "useFiber", true);

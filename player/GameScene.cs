@@ -29,7 +29,7 @@ public static class GameBuilder
         game.selection = Selection();
         List<ToolGroup> groups = Tools();
         game.gui = Gui(canvas, groups);
-        game.pauseScreen = Pause(canvas);
+        game.pauseScreen = Pause(canvas, game.gui);
         Ui.ActivateRoots();
     }
 
@@ -189,7 +189,7 @@ public static class GameBuilder
         Transform root = Ui.Root("Tools").transform;
         List<ToolGroup> groups = new List<ToolGroup>();
         ToolGroup group = Group(root, "Info", true, groups);
-        Tool<InfoTool>(group, "Info", 1);
+        Ui.Set(Tool<InfoTool>(group, "Info", 1), "applyAutoBulldoze", false);
 
         group = Group(root, "Roads", false, groups);
         Line(group, "Road", 10, "Roads", 10, "CableInternet", "FiberInternet");
@@ -203,9 +203,10 @@ public static class GameBuilder
         group = Group(root, "Energy", false, groups);
         OverlayCityLayer energy = Get<OverlayCityLayer>("Energy Overlay");
         string[] lines = { "PowerLineHigh", "PowerLineMedium", "PowerLineLow" };
+        string[] lineNames = { "@Tool_power_line_high_name", "@Tool_power_line_medium_name", "@Tool_power_line_low_name" };
         for (int i = 0; i < 3; i++)
         {
-            Line(group, lines[i], 30 + i, Energy[i], 5, "Roads", "CableInternet", "FiberInternet").overlay = energy;
+            Ui.Set(Line(group, lines[i], 30 + i, Energy[i], 5, "Roads", "CableInternet", "FiberInternet"), "toolName", lineNames[i]).overlay = energy;
         }
         string[] plants = { "PowerPlant", "Transformer", "SmallTransformer", "WindTurbine", "SolarPlant", "NuclearPlant" };
         for (int i = 0; i < plants.Length; i++)
@@ -223,6 +224,8 @@ public static class GameBuilder
         }
         Unit<AddUnitTool>(group, "InternetProvider", 62, "Internet Overlay");
         Unit<AddUnitWithRadiusTool>(group, "PhoneTower", 63, "Phone Overlay");
+        Unit<AddUnitWithRadiusTool>(group, "PhoneTowerB", 64, "Phone Overlay");
+        Unit<AddUnitWithRadiusTool>(group, "PhoneTowerC", 65, "Phone Overlay");
 
         group = Group(root, "Services", false, groups);
         Unit<AddUnitWithRadiusTool>(group, "Park", 70, "Happiness Overlay");
@@ -234,7 +237,7 @@ public static class GameBuilder
         }
 
         group = Group(root, "Bulldoze", true, groups);
-        Tool<ClearTool>(group, "Bulldoze", 2);
+        Ui.Set(Tool<ClearTool>(group, "Bulldoze", 2), "cityView", CityView.Surface | CityView.Underground);
 
         group = Group(root, "Terrain", false, groups);
         Tool<TerrainDisplaceTool>(group, "Raise", 40).amount = 1;
@@ -250,7 +253,7 @@ public static class GameBuilder
         group = Group(root, "Data", false, groups);
         foreach (string name in new[] { "Wind", "Soil" })
         {
-            DataTool data = Tool<DataTool>(group, name, name == "Wind" ? 50 : 51);
+            DataTool data = Ui.Set(Tool<DataTool>(group, name, name == "Wind" ? 50 : 51), "applyAutoBulldoze", false);
             data.dataLayer = Get<DataLayer>(name);
             data.overlay = Get<OverlayCityLayer>(name + " Overlay");
         }
@@ -433,14 +436,16 @@ public static class GameBuilder
     }
 
     /// <summary>
-    /// The pause screen: resume, save a new game, and the saves list (load or overwrite a row).
+    /// The pause screen: resume, back to the menu, save a new game, and the saves list (load or
+    /// overwrite a row).
     /// </summary>
-    private static PauseScreen Pause(Transform canvas)
+    private static PauseScreen Pause(Transform canvas, GameGui gui)
     {
         PauseScreen pause = Ui.Screen<PauseScreen>(canvas, "Pause");
         Transform t = pause.transform;
         Ui.Label(t, "Header", "@word_paused");
         Ui.Button(t, "Resume", "@word_resume", pause.CallOnResume);
+        Ui.Button(t, "Menu", "@word_menu", gui.BackToMenu);
         LoadGameScreen saves = Ui.Add<LoadGameScreen>(t, "Saves");
         saves.content = Ui.Child(saves.transform, "Rows").transform;
         saves.rowPrefab = MenuBuilder.SaveRow(true);

@@ -77,7 +77,8 @@ public static class MenuBuilder
         GameObject root = Ui.Root("Canvas", true);
         Canvas canvas = root.AddComponent<Canvas>();
         Transform t = root.transform;
-        Ui.Set(Ui.Root("Icons").AddComponent<IconHelper>(), "entries", new IconHelper.IconHelperEntry[0]);
+        Type[] sections = { typeof(DecoratorCommon), typeof(DecoratorEducationObjective), typeof(DecoratorEnergyObjective), typeof(DecoratorFireMenObjective), typeof(DecoratorHealthObjective), typeof(DecoratorIncomeObjective), typeof(DecoratorInternetObjective), typeof(DecoratorMoneyObjective), typeof(DecoratorPhoneObjective), typeof(DecoratorPoliceObjective), typeof(DecoratorPollutionObjective), typeof(DecoratorPopulationObjective) };
+        Ui.Set(Ui.Root("Icons").AddComponent<IconHelper>(), "entries", Array.ConvertAll(sections, type => new IconHelper.IconHelperEntry { Id = type.ToString(), Sprite = Ui.Sprite(type.ToString()) }));
 
         AlertBox alert = Ui.Add<AlertBox>(t, "Alert");
         alert.box = Ui.Child(alert.transform, "Box").gameObject;

@@ -171,9 +171,17 @@ public class Session
     private string Move(float x, float y)
     {
         this.Hover(null);
-        Input.SetMousePosition(new Vector3(x + 0.5f, y + 0.5f, 0f));
+        Input.SetMousePosition(ScreenPoint(x + 0.5f, y + 0.5f));
         Host.Frame(Step);
         return string.Empty;
+    }
+
+    /// <summary>
+    /// The screen point over the world point (x, z), through the main camera.
+    /// </summary>
+    private static Vector3 ScreenPoint(float x, float z)
+    {
+        return Camera.main.WorldToScreenPoint(new Vector3(x, 0f, z));
     }
 
     /// <summary>
@@ -211,7 +219,8 @@ public class Session
     }
 
     /// <summary>
-    /// Press on the first tile, move a tile a frame to the last one, release there.
+    /// Press on the first tile, move half a tile a frame to the last one (so a painting tool acts
+    /// on each tile, as under a hand's mouse), release there.
     /// </summary>
     private string Drag(string[] words)
     {
@@ -219,10 +228,10 @@ public class Session
         int button = Button(words, 5);
         this.Move(x1, y1);
         this.Button(button, true);
-        int steps = Mathf.Max(Mathf.Abs(x2 - x1), Mathf.Abs(y2 - y1));
+        int steps = 2 * Mathf.Max(Mathf.Abs(x2 - x1), Mathf.Abs(y2 - y1));
         for (int i = 1; i <= steps; i++)
         {
-            Input.SetMousePosition(new Vector3(x1 + (x2 - x1) * i / (float)steps + 0.5f, y1 + (y2 - y1) * i / (float)steps + 0.5f, 0f));
+            Input.SetMousePosition(ScreenPoint(x1 + (x2 - x1) * i / (float)steps + 0.5f, y1 + (y2 - y1) * i / (float)steps + 0.5f));
             Host.Frame(Step);
         }
         this.Button(button, false);

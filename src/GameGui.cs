@@ -161,7 +161,7 @@ public class GameGui : MonoBehaviour
         button.onClick.AddListener(() => onClick());
     }
 
-    private void BackToMenu()
+    public void BackToMenu()
     {
         MonoSingleton<ScreenFader>.Instance.FadeOut(() => SceneManager.LoadScene("Menu"));
     }

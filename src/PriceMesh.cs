@@ -16,7 +16,7 @@ public class PriceMesh : MonoBehaviour
 
     public void SetText(string text)
     {
-        this.label.text = text;
+        this.label.text = TextStyler.Process(text);
     }
 
     public void Show(float height)

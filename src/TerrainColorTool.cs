@@ -32,7 +32,7 @@ public class TerrainColorTool : Tool
 	/// <summary>
 	/// Brush size follows radius directly, with no clamping here.
 	/// </summary>
-	public override int SizeX
+	public override int Radius
 	{
 		get { return this.radius; }
 	}

@@ -126,6 +126,24 @@ public class SimulationTests
         Assert.Equal(97, At(5, 2).GetComponent<InternetSource>().InternetRemaining);
     }
 
+    /// <summary>
+    /// A tower of frequency B from the toolbar beside the grid's tower A: the houses both reach
+    /// keep their phone, and B alone reaches (22,2), past A's circle.
+    /// </summary>
+    [Fact]
+    public void NeighbouringTowersOfDifferentFrequenciesBothCover()
+    {
+        Session s = Grid();
+        Add("House", 22, 2);
+        Use(s, "Network", "PhoneTowerB");
+        s.Run("click 8 2");
+        s.Wait(25);
+        Assert.Equal("PhoneTowerB", At(8, 2).PrefabName);
+        Assert.False(Problem(5, 3, "Phone"));
+        Assert.False(Problem(6, 3, "Phone"));
+        Assert.False(Problem(22, 2, "Phone"));
+    }
+
     [Fact]
     public void PollutionSpreadsFiltersCutItAndHeavyPollutionIsAProblem()
     {

@@ -125,7 +125,7 @@ public class ToolTests
     }
 
     [Fact]
-    public void BulldozeRectangleRefundsAQuarter()
+    public void BulldozeRectangleRefundsAQuarterAndClearsCablesUnderground()
     {
         Session s = Use(Start(), "Zones", "House");
         s.Run("click 5 5");
@@ -138,6 +138,13 @@ public class ToolTests
         Assert.False(Has("Roads", 5, 6));
         Assert.True(Has("Roads", 7, 6));
         Assert.Equal(money + 25, C.Money);
+        Use(s, "Network", "Cable");
+        s.Run("drag 2 12 6 12");
+        Use(s, "Bulldoze");
+        Assert.Equal(CityView.Underground, G.View);
+        s.Run("drag 3 11 4 13");
+        Assert.False(Has("CableInternet", 3, 12));
+        Assert.True(Has("CableInternet", 6, 12));
     }
 
     [Fact]
@@ -185,9 +192,11 @@ public class ToolTests
         s.Run("drag 10 10 20 10");
         Assert.Equal(2, T.GetMaxHeightInt(new TileIndex(20, 10)));
         Color before = T.colorGrid[3, 3];
+        Color beside = T.colorGrid[6, 4];
         Use(s, "Terrain", "Paint");
         s.Run("click 3 3");
         Assert.Equal(Color.Lerp(before, new Color(0.76f, 0.7f, 0.5f), 0.1f), T.colorGrid[3, 3]);
+        Assert.Equal(Color.Lerp(beside, new Color(0.76f, 0.7f, 0.5f), 0.1f), T.colorGrid[6, 4]);
         Use(s, "Terrain", "Generate");
         s.Run("click 0 0");
         Assert.False(T.IsFlat(Enumerable.Range(0, C.Size).Select(x => new TileIndex(x, x))));
@@ -229,7 +238,7 @@ public class ToolTests
     }
 
     [Fact]
-    public void SpeedAndPauseKeys()
+    public void SpeedAndPauseKeysAndBackToTheMenu()
     {
         Session s = Start();
         Calendar calendar = L<TimeLayer>("Time").GetComponent<Calendar>();
@@ -243,6 +252,11 @@ public class ToolTests
         s.Run("key Space");
         s.Run("key Space");
         Assert.False(G.pauseScreen.IsVisible);
+        s.Run("key Space");
+        s.Run("press Canvas/Pause/Menu");
+        s.Wait(1f);
+        Assert.Null(Game.InstanceWithoutCreate);
+        Assert.Contains("Canvas/Main/Sandbox/Text: " + Loc("@menu_sandbox"), s.Run("show"));
     }
 
     [Fact]

@@ -254,10 +254,19 @@ namespace UnityEngine
             get { return Engine.FindComponents(typeof(Camera), false).Cast<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera"); }
         }
 
-        /// <summary>Top-down view: screen point (x, y) looks straight down on world (x, z).</summary>
+        /// <summary>Pixels a world unit (a tile) spans on the screen.</summary>
+        public float pixelsPerUnit = 32f;
+
+        /// <summary>Top-down view: screen point (x, y) looks straight down on world (x, z) / pixelsPerUnit.</summary>
         public Ray ScreenPointToRay(Vector3 position)
         {
-            return new Ray(new Vector3(position.x, Physics.RayHeight, position.y), Vector3.down);
+            return new Ray(new Vector3(position.x / pixelsPerUnit, Physics.RayHeight, position.y / pixelsPerUnit), Vector3.down);
+        }
+
+        /// <summary>The screen point over world point (x, z): the inverse of ScreenPointToRay.</summary>
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            return new Vector3(position.x * pixelsPerUnit, position.z * pixelsPerUnit, 0f);
         }
     }
 
