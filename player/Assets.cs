@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The assets the game loads by path, as the project's Resources folder holds them: the unit
 /// prefabs under "Units/", the UnitProblem and RaisingText prefabs, the CityResource assets, the
-/// scenario Level and the "Levels/tools_terrain" memento. Meshes and sprites are blank.
+/// scenario Levels and the "Levels/tools_terrain" memento. Meshes and sprites are blank.
 /// </summary>
 public static class Assets
 {
@@ -108,6 +108,7 @@ public static class Assets
 
         Unit factory = NewUnit("Factory", "@unit_factory", 500, 2, typeof(Business), typeof(Profit), typeof(Maintenance), typeof(PollutionSource), typeof(EnergyConsumer), typeof(UnitAnimation), typeof(LeaveRubble));
         factory.GetComponent<Business>().requiredPopulation = 20;
+        factory.GetComponent<Business>().businessType = BusinessType.Industry;
         Ui.Set(factory.GetComponent<Profit>(), "profit", 5);
         Ui.Set(factory.GetComponent<Maintenance>(), "cost", 50);
         Pollution(factory, PollutionType.Ground, 20, 4);
@@ -240,8 +241,8 @@ public static class Assets
     }
 
     /// <summary>
-    /// The scenario: its city file, the behaviours CustomLevelHelper makes and the terrain tools
-    /// switched off.
+    /// The scenarios: each its city file, the behaviours CustomLevelHelper makes (and the objectives
+    /// it has no helper for) and the terrain tools switched off.
     /// </summary>
     private static void RegisterLevel(ToolMemento tools)
     {
@@ -262,5 +263,39 @@ public static class Assets
         level.behaviours = behaviours;
         level.toolMemento = tools;
         Resources.Register("Levels/first", level);
+
+        go = Host.NewPrefab("SecondBehaviours");
+        behaviours = go.AddComponent<LevelBehaviours>();
+        CustomLevelHelper.SetStartMessage(behaviours, "@word_welcome", "@level_second_start");
+        CustomLevelHelper.SetEndMessage(behaviours, "@word_congratulations", "@level_second_end");
+        CustomLevelHelper.SetStartingMoney(behaviours, 30000);
+        CustomLevelHelper.SetTimeObjective(behaviours, 120);
+        CustomLevelHelper.SetPositiveIncomeObjective(behaviours);
+        BusinessObjective industry = go.AddComponent<BusinessObjective>();
+        industry.ObjectiveId = "BusinessObjective";
+        industry.ObjectiveLabel = "@business_objective";
+        industry.BusinessType = BusinessType.Industry;
+        industry.Workers = 20;
+        BusNetworkObjective buses = go.AddComponent<BusNetworkObjective>();
+        buses.ObjectiveId = "BusNetworkObjective";
+        buses.ObjectiveLabel = "@bus_network_objective";
+        DisasterObjective quake = go.AddComponent<DisasterObjective>();
+        quake.ObjectiveId = "DisasterObjective";
+        quake.ObjectiveLabel = "@disaster_objective";
+        Ui.Set(quake, "goodMessage", InformationBoxContent.MakeOnePageMessage("@level_second_quake", "@level_second_quake_good"));
+        Ui.Set(quake, "badMessage", InformationBoxContent.MakeOnePageMessage("@level_second_quake", "@level_second_quake_bad"));
+        Ui.Set(quake, "populationTrigger", 40);
+        Ui.Set(quake, "populationMaxLosses", 40);
+
+        level = ScriptableObject.CreateInstance<Level>();
+        level.name = "second";
+        level.order = 2;
+        level.city = Resources.Load<TextAsset>("Cities/second");
+        level.thumbnail = Ui.Sprite("second");
+        level.levelTitle = "@level_second_title";
+        level.levelFlavourText = "@level_second_text";
+        level.behaviours = behaviours;
+        level.toolMemento = tools;
+        Resources.Register("Levels/second", level);
     }
 }

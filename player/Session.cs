@@ -63,28 +63,6 @@ public class Session
     }
 
     /// <summary>
-    /// Plays a 32 x 32 sandbox (GameSetup.ForSandbox) through Game.Play, waits until the game has
-    /// started and closes the start message.
-    /// </summary>
-    public Session StartSandbox(string title = "Test", int budget = 100000)
-    {
-        Game.Play(GameSetup.ForSandbox(title, 32, false, budget));
-        for (int i = 0; i < 200 && (Game.InstanceWithoutCreate == null || !Game.InstanceWithoutCreate.IsPlaying); i++)
-        {
-            Host.Frame(Step);
-        }
-        for (int i = 0; i < 100 && !Game.InstanceWithoutCreate.Gui.IsShowingMessage; i++)
-        {
-            Host.Frame(Step);
-        }
-        for (int i = 0; i < 20 && Game.InstanceWithoutCreate.Gui.IsShowingMessage; i++)
-        {
-            this.Run("press Canvas/Message/Next");
-        }
-        return this;
-    }
-
-    /// <summary>
     /// Runs one command line and returns what it printed.
     /// </summary>
     public string Run(string command)

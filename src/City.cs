@@ -176,9 +176,14 @@ public class City : MonoBehaviour
             layer.InitializeLayer(this, layerData as Dictionary<string, object>);
         }
 
+        // A layer with a saved part keeps it: the trees, wind and soil a new city gets are not made
+        // again, but the Globals layer starts its simulators on every city.
         foreach (var layer in this.layers)
         {
-            layer.PostInitializeLayer();
+            if (!json.ContainsKey(layer.name) || layer is GlobalsLayer)
+            {
+                layer.PostInitializeLayer();
+            }
         }
 
         this.RecalculatePopulation();

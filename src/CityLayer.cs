@@ -38,7 +38,8 @@ public class CityLayer : MonoBehaviour
     }
 
     /// <summary>
-    /// Called once every layer of the city has been initialised.
+    /// Called once every layer of the city has been initialised, on a layer that got no saved part
+    /// (the Globals layer always).
     /// </summary>
     public virtual void PostInitializeLayer()
     {

@@ -5,8 +5,8 @@ using UnityEngine;
 /// <summary>
 /// Lists the .sav files under persistentDataPath/Saves, newest first: one rowPrefab clone a
 /// readable save, placed under content. The list is built on Start and on Show, and again by
-/// Refresh (wire the save buttons' OnSaveComplete to it). Also used, never shown, as the load list
-/// of the pause screen.
+/// Refresh, which each row's OnSaveComplete calls (wire the other save buttons' to it). Also used,
+/// never shown, as the load list of the pause screen.
 /// </summary>
 public class LoadGameScreen : BaseScreen
 {
@@ -43,6 +43,7 @@ public class LoadGameScreen : BaseScreen
             SaveLoadButton row = Instantiate(rowPrefab);
             row.transform.SetParent(content, false);
             row.Initialize(saveData);
+            row.OnSaveComplete.AddListener(Refresh);
         }
     }
 

@@ -21,7 +21,7 @@ public class SaveLoadButton : BaseSaveLoadButton
     {
         this.saveData = saveData;
         titleLabel.text = saveData.Title;
-        dateLabel.text = saveData.Date.ToString();
+        dateLabel.text = MonoSingleton<StringTable>.Instance.LocalizeLongDate(saveData.Date);
 
         if (loadButton != null)
         {

@@ -3,9 +3,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Fades the screen through the alpha of a CanvasGroup (canvasGroup; the one on this object, or a
-/// new one, when unassigned): 1 covers the screen, 0 shows it. Fades take duration seconds of
-/// unscaled time.
+/// Fades the screen through the alpha of canvasGroup: 1 covers the screen, 0 shows it. Fades take
+/// duration seconds of unscaled time.
 /// </summary>
 public class ScreenFader : MonoSingleton<ScreenFader>
 {
@@ -13,22 +12,6 @@ public class ScreenFader : MonoSingleton<ScreenFader>
     public float duration = 0.5f;
 
     private int fadeCount;
-
-    private CanvasGroup Group
-    {
-        get
-        {
-            if (this.canvasGroup == null)
-            {
-                this.canvasGroup = this.GetComponent<CanvasGroup>();
-                if (this.canvasGroup == null)
-                {
-                    this.canvasGroup = this.gameObject.AddComponent<CanvasGroup>();
-                }
-            }
-            return this.canvasGroup;
-        }
-    }
 
     public void FadeIn()
     {
@@ -38,7 +21,7 @@ public class ScreenFader : MonoSingleton<ScreenFader>
     public void FadeInInstant()
     {
         this.StopFade();
-        this.Group.alpha = 0f;
+        this.canvasGroup.alpha = 0f;
     }
 
     /// <summary>
@@ -65,7 +48,7 @@ public class ScreenFader : MonoSingleton<ScreenFader>
 
     private IEnumerator Fade(int id, float target, Action onComplete)
     {
-        float start = this.Group.alpha;
+        float start = this.canvasGroup.alpha;
         float time = 0f;
         while (time < this.duration)
         {
@@ -75,9 +58,9 @@ public class ScreenFader : MonoSingleton<ScreenFader>
                 yield break;
             }
             time += Time.unscaledDeltaTime;
-            this.Group.alpha = Mathf.Lerp(start, target, Mathf.Clamp01(time / this.duration));
+            this.canvasGroup.alpha = Mathf.Lerp(start, target, Mathf.Clamp01(time / this.duration));
         }
-        this.Group.alpha = target;
+        this.canvasGroup.alpha = target;
         if (onComplete != null)
         {
             onComplete();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -17,6 +18,11 @@ public class MenuTests
     private static string[] Saves(string data) => Directory.GetFiles(Path.Combine(data, "Saves"), "*.sav").Select(Path.GetFileName).ToArray();
 
     private static DateTime Date => C.GetLayer<TimeLayer>("Time").GetCurrentDate();
+
+    /// <summary>
+    /// What stands where in a saved city: "Name X,Y" for each unit, trees too.
+    /// </summary>
+    private static string[] Places(Dictionary<string, object> city) => ((List<object>)((Dictionary<string, object>)city["Units"])["Units"]).Cast<Dictionary<string, object>>().Select(unit => unit["Name"] + " " + unit["X"] + "," + unit["Y"]).ToArray();
 
     private static Session Paused(string data, string title = "Town")
     {
@@ -113,6 +119,11 @@ public class MenuTests
         s.Run("press Canvas/Alert/Box/Yes");
         Assert.NotEqual(old, Assert.Single(Saves(data)));
         Assert.Single(Session.Find("Canvas/Pause/Saves/Rows").transform.Cast<Transform>());
+        C.Title = "Changed";
+        s.Run("press Canvas/Pause/Saves/Rows/Save(Clone)/Load");
+        s.Run("press Canvas/Alert/Box/Yes");
+        s.Wait(3);
+        Assert.Equal("Town", C.Title);
     }
 
     [Fact]
@@ -146,6 +157,33 @@ public class MenuTests
         string shown = s.Run("show");
         Assert.Contains("Canvas/Hud/Objectives/PopulationObjective: [ ] Reach a population of 50", shown);
         Assert.DoesNotContain("Canvas/Message/", shown);
+    }
+
+    [Fact]
+    public void LoadGivesBackTheSavedUnitsTreesRoadsSoilMoneyAndDate()
+    {
+        string data = NewData();
+        Session s = new Session(data).StartSandbox();
+        foreach (string command in new[] { "press Canvas/Hud/Groups/Bulldoze", "drag 0 0 15 15", "press Canvas/Hud/Groups/Roads", "press Canvas/Hud/Tools/Road", "drag 2 2 10 2", "press Canvas/Hud/Groups/Zones", "press Canvas/Hud/Tools/House", "click 4 3", "press Canvas/Hud/Groups/Data", "press Canvas/Hud/Tools/Soil", "click 20 20 1", "key Space", "press Canvas/Pause/Save" })
+        {
+            s.Run(command);
+        }
+        var saved = (Dictionary<string, object>)Json.Deserialize(C.Save());
+
+        s = new Session(data);
+        s.Run("press Canvas/Main/Load");
+        s.Run("press Canvas/LoadGame/Saves/Save(Clone)/Load");
+        for (int i = 0; i < 100 && (Game.InstanceWithoutCreate == null || !Game.Instance.IsPlaying); i++)
+        {
+            s.Wait(0.05f);
+        }
+        var loaded = (Dictionary<string, object>)Json.Deserialize(C.Save());
+        Assert.Contains("House 4,3", Places(loaded));
+        Assert.Equal(Places(saved), Places(loaded));
+        foreach (string part in new[] { "Roads", "Soil", "Money", "Time" })
+        {
+            Assert.Equal(Json.Serialize(saved[part]), Json.Serialize(loaded[part]));
+        }
     }
 
     [Fact]

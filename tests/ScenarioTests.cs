@@ -16,12 +16,12 @@ public class ScenarioTests
 
     private static Unit Build(string prefab, int x, int y) => Units.CreateUnit(prefab, new TileIndex(x, y), 0);
 
-    private static Session Play(string difficulty)
+    private static Session Play(string difficulty, string level = "first")
     {
         Session s = new Session();
         s.Run("press Canvas/Main/Scenarios");
         s.Run("press Canvas/Scenarios/Difficulty/" + difficulty);
-        s.Run("press Canvas/Scenarios/Levels/first");
+        s.Run("press Canvas/Scenarios/Levels/" + level);
         s.Wait(3);
         return s;
     }
@@ -80,6 +80,90 @@ public class ScenarioTests
         shown = s.Run("show");
         Assert.Contains("PopulationObjective: [x]", shown);
         Assert.DoesNotContain("Canvas/Message", shown);
+    }
+
+    /// <summary>
+    /// The town of Shaky Ground, built with the player's tools: a road with two stops, a power
+    /// plant feeding a factory and a transformer, shops on the transformer's medium power (a line
+    /// tile joins the second group), houses around a wind turbine. Run again after the quake, it
+    /// rebuilds what fell.
+    /// </summary>
+    private static void BuildTown(Session s)
+    {
+        foreach (string command in new[]
+        {
+            "press Canvas/Hud/Groups/Roads", "press Canvas/Hud/Tools/Road", "drag 24 0 31 0",
+            "press Canvas/Hud/Tools/BusStop", "click 26 0", "click 30 0",
+            "press Canvas/Hud/Groups/Energy", "press Canvas/Hud/Tools/PowerPlant", "click 22 2",
+            "press Canvas/Hud/Tools/Transformer", "click 24 3", "press Canvas/Hud/Tools/WindTurbine", "click 26 3",
+            "press Canvas/Hud/Tools/PowerLineMedium", "drag 25 4 25 4",
+            "press Canvas/Hud/Groups/Zones", "press Canvas/Hud/Tools/Factory", "click 22 4",
+        })
+        {
+            s.Run(command);
+        }
+        s.Run("press Canvas/Hud/Tools/House");
+        for (int y = 1; y <= 3; y++)
+        {
+            for (int x = y < 3 ? 26 : 27; x < 32; x++)
+            {
+                s.Run("click " + x + " " + y);
+            }
+        }
+        s.Run("press Canvas/Hud/Tools/Shop");
+        for (int y = 4; y <= 7; y++)
+        {
+            s.Run("click 24 " + y);
+        }
+        for (int y = 4; y <= 6; y++)
+        {
+            for (int x = 26; x < 32; x++)
+            {
+                s.Run("click " + x + " " + y);
+            }
+        }
+    }
+
+    [Fact]
+    public void ShakyGroundMeetsEveryObjectiveAndIsCleared()
+    {
+        Session s = Play("Easy", "second");
+        string shown = s.Run("show");
+        Assert.Contains("Canvas/Message/Body: Employ 20 people in a factory", shown);
+        foreach (string objective in new[] { "TimeObjective: [ ] Survive 120 days", "PositiveIncomeObjective: [x] Earn more than you spend", "BusinessObjective: [ ] Employ 20 people in industry (0 now)", "BusNetworkObjective: [ ] Link every bus stop", "DisasterObjective: [ ] Come through an earthquake losing fewer than 40 people" })
+        {
+            Assert.Contains("Canvas/Hud/Objectives/" + objective, shown);
+        }
+        s.Run("press Canvas/Message/Next");
+        // Flat ground at height 3 (wind for the turbine, happiness for the houses) without trees,
+        // so that the town stands where the tools put it whatever terrain was generated.
+        C.GetLayer<TerrainLayer>("Terrain").Plane(TileRegion.SelectRectangleNoLimit(new TileIndex(0, 0), new TileIndex(C.Size - 1, C.Size - 1)), 3);
+        Units.RemoveTrees();
+        BuildTown(s);
+        s.Run("key Alpha3");
+        for (int i = 0; i < 60 && C.Population < 40; i++)
+        {
+            Assert.False(Game.Instance.Gui.IsShowingMessage);
+            s.Wait(1);
+        }
+        for (int i = 0; i < 10 && !Game.Instance.Gui.IsShowingMessage; i++)
+        {
+            s.Wait(1);
+        }
+        Assert.Contains("Canvas/Message/Body: The town came through the earthquake. Rebuild what fell.", s.Run("show"));
+        s.Run("press Canvas/Message/Next");
+        BuildTown(s);
+        for (int i = 0; i < 100 && !Game.Instance.Gui.IsShowingMessage; i++)
+        {
+            s.Wait(1);
+        }
+        Assert.Contains("Canvas/Message/Body: The town stands firm and pays its way!", s.Run("show"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Cleared_second"));
+        s.Run("press Canvas/Message/Next");
+        s.Run("press Canvas/EndMenu/Menu");
+        s.Wait(3);
+        s.Run("press Canvas/Main/Scenarios");
+        Assert.Contains("Canvas/Scenarios/Levels/second/Cleared", s.Run("show"));
     }
 
     [Fact]
