@@ -252,29 +252,10 @@ public static class Assets
     /// </summary>
     private static void RegisterLevel(ToolMemento tools)
     {
-        GameObject go = Host.NewPrefab("FirstBehaviours");
-        LevelBehaviours behaviours = go.AddComponent<LevelBehaviours>();
-        CustomLevelHelper.SetStartMessage(behaviours, "@word_welcome", "@level_first_start");
-        CustomLevelHelper.SetEndMessage(behaviours, "@word_congratulations", "@level_first_end");
-        CustomLevelHelper.SetStartingMoney(behaviours, 20000);
-        CustomLevelHelper.SetPopulationObjective(behaviours, 50);
+        CustomLevelHelper.SetPopulationObjective(NewLevel("first", 1, 20000, tools), 50);
 
-        Level level = ScriptableObject.CreateInstance<Level>();
-        level.name = "first";
-        level.order = 1;
-        level.city = Resources.Load<TextAsset>("Cities/first");
-        level.thumbnail = Ui.Sprite("first");
-        level.levelTitle = "@level_first_title";
-        level.levelFlavourText = "@level_first_text";
-        level.behaviours = behaviours;
-        level.toolMemento = tools;
-        Resources.Register("Levels/first", level);
-
-        go = Host.NewPrefab("SecondBehaviours");
-        behaviours = go.AddComponent<LevelBehaviours>();
-        CustomLevelHelper.SetStartMessage(behaviours, "@word_welcome", "@level_second_start");
-        CustomLevelHelper.SetEndMessage(behaviours, "@word_congratulations", "@level_second_end");
-        CustomLevelHelper.SetStartingMoney(behaviours, 30000);
+        LevelBehaviours behaviours = NewLevel("second", 2, 30000, tools);
+        GameObject go = behaviours.gameObject;
         CustomLevelHelper.SetTimeObjective(behaviours, 120);
         CustomLevelHelper.SetPositiveIncomeObjective(behaviours);
         BusinessObjective industry = go.AddComponent<BusinessObjective>();
@@ -292,16 +273,30 @@ public static class Assets
         Ui.Set(quake, "badMessage", InformationBoxContent.MakeOnePageMessage("@level_second_quake", "@level_second_quake_bad"));
         Ui.Set(quake, "populationTrigger", 40);
         Ui.Set(quake, "populationMaxLosses", 40);
+    }
 
-        level = ScriptableObject.CreateInstance<Level>();
-        level.name = "second";
-        level.order = 2;
-        level.city = Resources.Load<TextAsset>("Cities/second");
-        level.thumbnail = Ui.Sprite("second");
-        level.levelTitle = "@level_second_title";
-        level.levelFlavourText = "@level_second_text";
+    /// <summary>
+    /// A Level asset registered under "Levels/NAME", with the city file "Cities/NAME", the
+    /// "@level_NAME_*" texts and a behaviours prefab holding its messages and start money.
+    /// </summary>
+    private static LevelBehaviours NewLevel(string name, int order, int money, ToolMemento tools)
+    {
+        GameObject go = Host.NewPrefab(char.ToUpperInvariant(name[0]) + name.Substring(1) + "Behaviours");
+        LevelBehaviours behaviours = go.AddComponent<LevelBehaviours>();
+        CustomLevelHelper.SetStartMessage(behaviours, "@word_welcome", "@level_" + name + "_start");
+        CustomLevelHelper.SetEndMessage(behaviours, "@word_congratulations", "@level_" + name + "_end");
+        CustomLevelHelper.SetStartingMoney(behaviours, money);
+
+        Level level = ScriptableObject.CreateInstance<Level>();
+        level.name = name;
+        level.order = order;
+        level.city = Resources.Load<TextAsset>("Cities/" + name);
+        level.thumbnail = Ui.Sprite(name);
+        level.levelTitle = "@level_" + name + "_title";
+        level.levelFlavourText = "@level_" + name + "_text";
         level.behaviours = behaviours;
         level.toolMemento = tools;
-        Resources.Register("Levels/second", level);
+        Resources.Register("Levels/" + name, level);
+        return behaviours;
     }
 }
