@@ -4,7 +4,7 @@ public static class CustomLevelHelper {
 	/// Reuses the existing component or adds one, then sets the header and the first page.
 	/// </summary>
 	public static void SetStartMessage (LevelBehaviours target, string title, string content) {
-		ScenarioStartMessage message = target.GetComponent<ScenarioStartMessage>() ?? target.gameObject.AddComponent<ScenarioStartMessage>();
+		ScenarioStartMessage message = LevelBehaviourHelper.GetOrCreateComponent<ScenarioStartMessage>(target.gameObject, false);
 		// A newly added component has no message, so a one-page message is built.
 		if(message.message == null) {
 			message.message = InformationBoxContent.MakeOnePageMessage (title, content);
@@ -15,7 +15,7 @@ public static class CustomLevelHelper {
 		}
 	}
 	public static void SetEndMessage (LevelBehaviours target, string title, string content) {
-		ScenarioEndMessage message = target.GetComponent<ScenarioEndMessage>() ?? target.gameObject.AddComponent<ScenarioEndMessage>();
+		ScenarioEndMessage message = LevelBehaviourHelper.GetOrCreateComponent<ScenarioEndMessage>(target.gameObject, false);
 		if(message.message == null) {
 			message.message = InformationBoxContent.MakeOnePageMessage (title, content);
 		}
@@ -26,13 +26,13 @@ public static class CustomLevelHelper {
 	}
 
 	public static void SetPopulationObjective (LevelBehaviours target, int value) {
-		PopulationObjective component = target.GetComponent<PopulationObjective>() ?? target.gameObject.AddComponent<PopulationObjective>();
+		PopulationObjective component = LevelBehaviourHelper.GetOrCreateComponent<PopulationObjective>(target.gameObject, false);
 		component.ObjectiveId = "PopulationObjective";
 		component.ObjectiveLabel = "@population_objective";
 		component.Population = value;
 	}
 	public static void SetTimeObjective (LevelBehaviours target, int value) {
-		TimeObjective component = target.GetComponent<TimeObjective>() ?? target.gameObject.AddComponent<TimeObjective>();
+		TimeObjective component = LevelBehaviourHelper.GetOrCreateComponent<TimeObjective>(target.gameObject, false);
 		component.ObjectiveId = "TimeObjective";
 		component.ObjectiveLabel = "@time_objective";
 		component.Days = value;
@@ -42,14 +42,14 @@ public static class CustomLevelHelper {
 	/// id and the mode.
 	/// </summary>
 	public static void SetMoneyObjective (LevelBehaviours target, int value) {
-		MoneyObjective component = target.GetComponent<MoneyObjective>() ?? target.gameObject.AddComponent<MoneyObjective>();
+		MoneyObjective component = LevelBehaviourHelper.GetOrCreateComponent<MoneyObjective>(target.gameObject, false);
 		component.ObjectiveId = "MoneyObjective";
 		component.ObjectiveLabel = "@money_objective";
 		component.Value = value;
 		component.UseIncome = false;
 	}
 	public static void SetPositiveIncomeObjective (LevelBehaviours target) {
-		MoneyObjective component = target.GetComponent<MoneyObjective>() ?? target.gameObject.AddComponent<MoneyObjective>();
+		MoneyObjective component = LevelBehaviourHelper.GetOrCreateComponent<MoneyObjective>(target.gameObject, false);
 		component.ObjectiveId = "PositiveIncomeObjective";
 		component.ObjectiveLabel = "@positive_income_objective";
 		// With UseIncome set, a Value of 0 is the threshold for income.
@@ -57,7 +57,7 @@ public static class CustomLevelHelper {
 		component.UseIncome = true;
 	}
 	public static void SetStartingMoney (LevelBehaviours target, int value) {
-		ScenarioStartMoney component = target.GetComponent<ScenarioStartMoney>() ?? target.gameObject.AddComponent<ScenarioStartMoney>();
+		ScenarioStartMoney component = LevelBehaviourHelper.GetOrCreateComponent<ScenarioStartMoney>(target.gameObject, false);
 		component.Money = value;
 	}
 }

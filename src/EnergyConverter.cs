@@ -34,6 +34,6 @@ public class EnergyConverter : EnergyConsumer
 
         float percentage = (float)this.Energy.Value / (float)this.Energy.Max;
         // E.g. 3 of 4 supplied with power 100 gives RoundToInt(0.75*100) = 75.
-        this.energySource.PowerGenerated = Mathf.RoundToInt(percentage * this.power);
+        this.energySource.PowerGenerated = Mathf.RoundToInt(percentage * this.energySource.power);
     }
 }

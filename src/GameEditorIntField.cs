@@ -41,9 +41,9 @@ public class GameEditorIntField : MonoBehaviour
 			// An empty entry counts as zero and is then clamped, so it becomes min when min
 			// exceeds zero.
 			if (string.IsNullOrEmpty(value)) value = "0";
-			// Text that is not an integer, or is out of int range, makes Parse throw and nothing
-			// is stored.
-			var parsed = int.Parse(value);
+			// Text that is not an integer, or is out of int range, keeps the stored value.
+			int parsed;
+			if (!int.TryParse(value, out parsed)) parsed = GetInt();
 			parsed = Mathf.Clamp(parsed, min, max);
 			SetInt(parsed);
 			inputField.text = parsed.ToString();

@@ -85,7 +85,7 @@ public class LevelBehavioursPanel : MonoBehaviour
         {
             if (ReflectionHelper.GetCustomAttributes(type, typeof(GameEditorSection), true).Length > 0)
             {
-                yield return new KeyValuePair<Type, GameEditorSection>(type, ReflectionHelper.GetCustomAttributes(type, typeof(GameEditorSection), false).FirstOrDefault<object>() as GameEditorSection);
+                yield return new KeyValuePair<Type, GameEditorSection>(type, ReflectionHelper.GetCustomAttributes(type, typeof(GameEditorSection), true).FirstOrDefault<object>() as GameEditorSection);
             }
         }
         yield break;

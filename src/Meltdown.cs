@@ -55,8 +55,8 @@ public class Meltdown : GameBehaviour, HasRadius
 	}
 
 	/// <summary>
-	/// Once destroyed, this never runs again. The doMeltdown flag forces a meltdown, but the rest
-	/// of this pass still runs.
+	/// Once destroyed, this never runs again. The doMeltdown flag forces a meltdown and ends the
+	/// pass.
 	/// </summary>
 	public override void OnBehaviourUpdate()
 	{
@@ -69,6 +69,7 @@ public class Meltdown : GameBehaviour, HasRadius
 			doMeltdown = false;
 			destroyed = true;
 			StartCoroutine(Die());
+			return;
 		}
 		// The countdown and the odds only advance while the unit has no critical problems.
 		if (!Unit.HasCriticalProblems)

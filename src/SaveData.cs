@@ -1,6 +1,7 @@
 using MiniJSON;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
@@ -143,7 +144,7 @@ public class SaveData
         difficulty = (GameDifficulty)SerializationHelper.GetInt(data, "Difficulty", (int)GameDifficulty.Hard);
         string dateString = SerializationHelper.GetString(data, "Date", string.Empty);
         // A missing or empty date gives default(DateTime) rather than an exception.
-        date = !string.IsNullOrEmpty(dateString) ? DateTime.Parse(dateString) : default(DateTime);
+        date = !string.IsNullOrEmpty(dateString) ? DateTime.Parse(dateString, CultureInfo.InvariantCulture) : default(DateTime);
         cityData = Decompress(SerializationHelper.GetString(data, "Data", string.Empty));
         // These keys are left out of the file when empty, and the defaults here read them back as
         // string.Empty.
@@ -200,7 +201,7 @@ public class SaveData
         var data = new Dictionary<string, object>();
 
         data["Level"] = levelId ?? string.Empty;
-        data["Date"] = Date.ToString();
+        data["Date"] = Date.ToString(CultureInfo.InvariantCulture);
         data["Title"] = Title;
         data["Difficulty"] = (int)Difficulty;
         // Optional fields are omitted when empty; Deserialize restores them as string.Empty.

@@ -263,11 +263,12 @@ public class TerrainLayer : CityLayer {
 
     if (data != null) {
       try {
-        // If loading fails, the error is only logged and vertexHeights stays as it was, so later
-        // code may read a null or wrongly sized grid.
+        // If loading fails, the error is logged and new heights are generated as for a new city.
         vertexHeights = SerializationHelper.DeserializeIntMatrix((string) data["Heights"]);
       } catch (Exception ex) {
         Debug.Log(ex);
+        vertexHeights = new int[vertexWidth, vertexDepth];
+        MonoSingleton<TerrainGenerator>.Instance.GenerateHeights(vertexHeights);
       }
     } else {
       vertexHeights = new int[vertexWidth, vertexDepth];

@@ -116,12 +116,12 @@ public class TimeLayer : CityLayer {
     if (startQueue.Count > 0) {
       startQueue.Sort(ActionStartSort);
       // A copy is taken so that behaviours registering others during start do not modify the list
-      // being iterated.
+      // being iterated; those stay queued and start on the next pass.
       var startQueueArray = startQueue.ToArray();
       foreach (var action in startQueueArray) {
         action.Action.OnBehaviourStart(action.IsLoading);
       }
-      startQueue.Clear();
+      startQueue.RemoveRange(0, startQueueArray.Length);
     }
 
     // Execute update actions

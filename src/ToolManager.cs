@@ -463,9 +463,14 @@ public class ToolManager : MonoBehaviour
 			}
 			break;
 		case ToolSlope.Flat:
-			// Flat is checked for the whole set at once, so one sloped tile fails the whole
-			// selection even under Prune.
+			// Flat is checked for the whole set at once; under Prune, tiles that are sloped or
+			// water themselves are dropped below.
 			isGood &= terrainLayer.IsFlat(tiles);
+			foreach(TileIndex index in tiles) {
+				if(!terrainLayer.IsFlat(index) || (!underwater && terrainLayer.IsWater(index))) {
+					invalidTerrianTiles.Add(index);
+				}
+			}
 
 			if(!isGood) {
 				problemInvalidTerrain = true;

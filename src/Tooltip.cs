@@ -45,11 +45,12 @@ public class Tooltip : MonoSingleton<Tooltip>
     }
 
     /// <summary>
-    /// Only starts the fade-out. Update keeps lowering alpha until it reaches zero, then settles in
-    /// Hidden.
+    /// Starts the fade-out and stops a pending DelayedShow. Update keeps lowering alpha until it
+    /// reaches zero, then settles in Hidden.
     /// </summary>
     public void Hide()
     {
+        this.StopAllCoroutines();
         animationState = TooltipAnimationState.Hiding;
     }
 

@@ -69,7 +69,7 @@ public class Unit : MonoBehaviour
 
     public int BonusCount
     {
-        get { return unitProblem.BonusCount; }
+        get { return unitProblem != null ? unitProblem.BonusCount : 0; }
     }
 
     public Vector3 Center
@@ -104,7 +104,7 @@ public class Unit : MonoBehaviour
 
     public bool HasCriticalProblems
     {
-        get { return Problems.CriticalCount != 0; }
+        get { return Problems != null && Problems.CriticalCount != 0; }
     }
 
     public bool Hidden

@@ -231,15 +231,23 @@ public class UnitsLayer : CityLayer
                 var unitData = (List<object>) data["Units"];
                 foreach (Dictionary<string, object> unit in unitData)
                 {
-                    var name = (string) unit["Name"];
-                    // Saved numbers come back as long, so they are unboxed as long before
-                    // narrowing to int.
-                    var x = (int) (long) unit["X"];
-                    var y = (int) (long) unit["Y"];
-                    // Rotation is optional in saved data and defaults to 0.
-                    var rotation = unit.ContainsKey("Rotation") ? (int) (long) unit["Rotation"] : 0;
-                    var resourcesData = (Dictionary<string, object>) unit["Resources"];
-                    CreateUnit(name, new TileIndex(x, y), rotation, true, resourcesData);
+                    try
+                    {
+                        var name = (string) unit["Name"];
+                        // Saved numbers come back as long, so they are unboxed as long before
+                        // narrowing to int.
+                        var x = (int) (long) unit["X"];
+                        var y = (int) (long) unit["Y"];
+                        // Rotation is optional in saved data and defaults to 0.
+                        var rotation = unit.ContainsKey("Rotation") ? (int) (long) unit["Rotation"] : 0;
+                        var resourcesData = (Dictionary<string, object>) unit["Resources"];
+                        CreateUnit(name, new TileIndex(x, y), rotation, true, resourcesData);
+                    }
+                    catch (Exception ex)
+                    {
+                        // A malformed entry is logged and skipped, so the other units still load.
+                        Debug.Log(ex);
+                    }
                 }
             }
             catch (Exception ex)
@@ -310,8 +318,8 @@ public class UnitsLayer : CityLayer
         catch (Exception ex)
         {
             Debug.Log(ex);
-            // On failure the base layer's save data is returned instead of the unit list.
-            return base.SaveLayer();
+            // On failure the save fails as a whole, so no file without the units is written.
+            throw;
         }
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -227,5 +228,19 @@ public class MenuTests
         Assert.Equal(("Mid", GameDifficulty.Normal, "{\"Size\":8}", new DateTime(2024, 1, 2)), (loaded.Title, loaded.Difficulty, loaded.CityData, loaded.Date));
         Assert.DoesNotContain("Size", File.ReadAllText(loaded.path));
         Assert.Null(SaveData.LoadFromFile(Path.Combine(data, "none.sav")));
+
+        // A save written under one regional date format loads under another.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            string json = SaveData.CreateFromLevel(string.Empty, string.Empty, "Abroad", GameDifficulty.Normal, string.Empty).Serialize();
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Assert.InRange((DateTime.UtcNow - SaveData.LoadFromJson(json).Date).TotalMinutes, 0, 1);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }

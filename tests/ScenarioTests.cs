@@ -309,6 +309,7 @@ public class ScenarioTests
             Add<DecoratorInternetObjective>(o => o.GameBehaviourDefaultInitialize()),
             Add<DecoratorPhoneObjective>(o => o.GameBehaviourDefaultInitialize()),
             Add<DecoratorPollutionObjective>(o => o.GameBehaviourDefaultInitialize()),
+            Add<CoverageObjective>(o => { o.Traits = new[] { "Tree" }; o.Problems = new string[0]; }),
         };
         s.Wait(20);
         Assert.All(coverage, o => Assert.False(o.IsCleared));
@@ -317,7 +318,7 @@ public class ScenarioTests
 
         People(s, 2, 5);
         s.Wait(7);
-        Assert.Equal(new[] { false, false, false, true }, coverage.Select(o => o.IsCleared));
+        Assert.Equal(new[] { false, false, false, true, true }, coverage.Select(o => o.IsCleared));
         Assert.Equal("Power 100% of the buildings (0% now)", coverage[0].Text);
     }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MiniJSON;
 using UnityEngine;
 using Xunit;
 
@@ -92,13 +93,14 @@ public class SimulationTests
     public void PlantFeedsConsumersThroughConvertersAndWindAndSunSetOutput()
     {
         Session s = Grid();
+        At(6, 2).GetComponent<EnergySource>().power = 100;
         Add("House", 20, 5);
         Unit wind = Add("WindTurbine", 20, 20);
         Unit solar = Add("SolarPlant", 25, 25);
         s.Wait(12);
         Assert.False(Problem(4, 3, "MediumEnergy"));
         Assert.False(Problem(5, 3, "LowEnergy"));
-        Assert.Equal(46, At(6, 2).GetComponent<EnergySource>().PowerGenerated);
+        Assert.Equal(92, At(6, 2).GetComponent<EnergySource>().PowerGenerated);
         Assert.True(Problem(20, 5, "LowEnergy"));
         Assert.True(At(20, 5).Disabled);
         Assert.InRange(solar.GetComponent<EnergySource>().PowerGenerated, 10, 14);
@@ -295,6 +297,20 @@ public class SimulationTests
         Assert.True(C.HasFlag("Saved") && C.IsPublic);
         Assert.Equal("Test", C.Title);
         Assert.Equal(money, C.Money);
+
+        // A save without its heights and with one broken unit loads new ground and the other units.
+        var damaged = (Dictionary<string, object>)Json.Deserialize(data);
+        ((Dictionary<string, object>)damaged["Terrain"]).Remove("Heights");
+        var saved = (List<object>)((Dictionary<string, object>)damaged["Units"])["Units"];
+        ((Dictionary<string, object>)saved[0]).Remove("X");
+        old = Game.Instance;
+        Game.Play(GameSetup.ForCity(Json.Serialize(damaged)));
+        for (int i = 0; i < 200 && (Game.InstanceWithoutCreate == null || Game.InstanceWithoutCreate == old || !Game.InstanceWithoutCreate.IsPlaying); i++)
+        {
+            s.Wait(0.05f);
+        }
+        Assert.Equal(C.Size + 1, L<TerrainLayer>("Terrain").vertexHeights.GetLength(0));
+        Assert.Equal(saved.Count - 1, Units.units.Count);
     }
 
     [Fact]

@@ -77,6 +77,8 @@ namespace UnityEngine
             return Scheduler.Start(this, routine, methodName);
         }
 
+        public void StopAllCoroutines() { Scheduler.Stop(this, c => true); }
+
         public void Invoke(string methodName, float time) { Scheduler.AddInvoke(this, methodName, time, -1f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Scheduler.AddInvoke(this, methodName, time, repeatRate); }
     }
