@@ -25,15 +25,14 @@ public class BusinessSimulator : GameBehaviour
 	public override void OnBehaviourUpdate()
 	{
 		int population = City.Population;
-		System.Collections.Generic.IEnumerable<Business> unitsWithTrait = UnitsLayer.GetUnitsWithTrait<Business>();
-		foreach (Business item in unitsWithTrait)
+		foreach (Business item in UnitsLayer.GetUnitsWithTrait<Business>())
 		{
 			if (population > 0)
 			{
 				// Example: population 30 with needs of 20 and 20 gives 20 and 10.
-				int num = Mathf.Min(item.NeededPopulation, population);
-				item.Population = num;
-				population -= num;
+				int hired = Mathf.Min(item.NeededPopulation, population);
+				item.Population = hired;
+				population -= hired;
 			}
 			else
 			{

@@ -48,7 +48,7 @@ public class EditorLevelListWidget : MonoBehaviour
     {
         // Parenting with worldPositionStays false keeps the prefab's local transform values under
         // the content layout.
-        EditorLevelListWidgetItem item = (EditorLevelListWidgetItem)Instantiate(prefab);
+        EditorLevelListWidgetItem item = Instantiate(prefab);
         item.transform.SetParent(content.transform, false);
         item.Initialize(data);
     }
@@ -72,13 +72,13 @@ public class EditorLevelListWidget : MonoBehaviour
 
             WebRequests.Levels(this, UserAuthentication.Username, delegate(string result)
             {
-                Dictionary<string, object> obj;
+                Dictionary<string, object> parsed;
                 string error;
 
-                if (WebRequests.ParseResult(result, out obj, out error))
+                if (WebRequests.ParseResult(result, out parsed, out error))
                 {
-                    List<object> levels = obj["levels"] as List<object>;
-                    List<object> votes = obj["votes"] as List<object>;
+                    List<object> levels = parsed["levels"] as List<object>;
+                    List<object> votes = parsed["votes"] as List<object>;
 
                     Dictionary<int, int> voteDict = new Dictionary<int, int>();
 
