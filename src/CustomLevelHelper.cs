@@ -26,38 +26,38 @@ public static class CustomLevelHelper {
 	}
 
 	public static void SetPopulationObjective (LevelBehaviours target, int value) {
-		PopulationObjective component = LevelBehaviourHelper.GetOrCreateComponent<PopulationObjective>(target.gameObject, false);
-		component.ObjectiveId = "PopulationObjective";
-		component.ObjectiveLabel = "@population_objective";
-		component.Population = value;
+		PopulationObjective objective = LevelBehaviourHelper.GetOrCreateComponent<PopulationObjective>(target.gameObject, false);
+		objective.ObjectiveId = "PopulationObjective";
+		objective.ObjectiveLabel = "@population_objective";
+		objective.Population = value;
 	}
 	public static void SetTimeObjective (LevelBehaviours target, int value) {
-		TimeObjective component = LevelBehaviourHelper.GetOrCreateComponent<TimeObjective>(target.gameObject, false);
-		component.ObjectiveId = "TimeObjective";
-		component.ObjectiveLabel = "@time_objective";
-		component.Days = value;
+		TimeObjective objective = LevelBehaviourHelper.GetOrCreateComponent<TimeObjective>(target.gameObject, false);
+		objective.ObjectiveId = "TimeObjective";
+		objective.ObjectiveLabel = "@time_objective";
+		objective.Days = value;
 	}
 	/// <summary>
 	/// This shares MoneyObjective with SetPositiveIncomeObjective, so whichever runs last sets the
 	/// id and the mode.
 	/// </summary>
 	public static void SetMoneyObjective (LevelBehaviours target, int value) {
-		MoneyObjective component = LevelBehaviourHelper.GetOrCreateComponent<MoneyObjective>(target.gameObject, false);
-		component.ObjectiveId = "MoneyObjective";
-		component.ObjectiveLabel = "@money_objective";
-		component.Value = value;
-		component.UseIncome = false;
+		MoneyObjective objective = LevelBehaviourHelper.GetOrCreateComponent<MoneyObjective>(target.gameObject, false);
+		objective.ObjectiveId = "MoneyObjective";
+		objective.ObjectiveLabel = "@money_objective";
+		objective.Value = value;
+		objective.UseIncome = false;
 	}
 	public static void SetPositiveIncomeObjective (LevelBehaviours target) {
-		MoneyObjective component = LevelBehaviourHelper.GetOrCreateComponent<MoneyObjective>(target.gameObject, false);
-		component.ObjectiveId = "PositiveIncomeObjective";
-		component.ObjectiveLabel = "@positive_income_objective";
+		MoneyObjective objective = LevelBehaviourHelper.GetOrCreateComponent<MoneyObjective>(target.gameObject, false);
+		objective.ObjectiveId = "PositiveIncomeObjective";
+		objective.ObjectiveLabel = "@positive_income_objective";
 		// With UseIncome set, a Value of 0 is the threshold for income.
-		component.Value = 0;
-		component.UseIncome = true;
+		objective.Value = 0;
+		objective.UseIncome = true;
 	}
 	public static void SetStartingMoney (LevelBehaviours target, int value) {
-		ScenarioStartMoney component = LevelBehaviourHelper.GetOrCreateComponent<ScenarioStartMoney>(target.gameObject, false);
-		component.Money = value;
+		ScenarioStartMoney startMoney = LevelBehaviourHelper.GetOrCreateComponent<ScenarioStartMoney>(target.gameObject, false);
+		startMoney.Money = value;
 	}
 }
