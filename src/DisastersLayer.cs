@@ -77,22 +77,22 @@ public class DisastersLayer : CityLayer
 
         // convert to array, since we modify units in the loop:
         var constructions = unitsLayer.GetUnitsWithTrait<Construction>().ToArray();
-        foreach (var unityConstruction in constructions)
+        foreach (var construction in constructions)
         {
             // Can't be destroyed if it ain't even wet
-            if (!terrainLayer.IsWater(unityConstruction.Unit.Tile))
+            if (!terrainLayer.IsWater(construction.Unit.Tile))
             {
                 continue;
             }
 
             // We want durability to positively influence the survival chance here; therefore, reverse it:
-            var unityDurability = unityConstruction.Durability;
+            var durability = construction.Durability;
             // Durability 0 gives chance 1. Durability 1 with min 0.7 gives 0.7. Higher durability
             // lowers the chance, and the result is clamped to 0..1.
-            var chance = Mathf.Clamp(1 - (unityDurability * (1 - this.minFloodDestroyChance)), 0, 1);
+            var chance = Mathf.Clamp(1 - (durability * (1 - this.minFloodDestroyChance)), 0, 1);
             if (Random.value < chance)
             {
-                unitsLayer.DestroyUnit(unityConstruction.Unit, false);
+                unitsLayer.DestroyUnit(construction.Unit, false);
             }
         }
 
@@ -135,19 +135,19 @@ public class DisastersLayer : CityLayer
 
         // convert to array, since we modify units in the loop:
         var constructions = unitsLayer.GetUnitsWithTrait<Construction>().ToArray();
-        foreach (var unityConstruction in constructions)
+        foreach (var construction in constructions)
         {
             // The weakest soil under the footprint decides. Soil 0.2 with factor 1.5 gives 1.2,
             // and durability 1 times 0.5 takes off 0.5, so the chance is 0.7.
-            var soilDurability = (float)soilLayer.GetMin(unityConstruction.Unit.Footprint) / soilLayer.Max;
-            var unityDurability = unityConstruction.Durability;
+            var soilDurability = (float)soilLayer.GetMin(construction.Unit.Footprint) / soilLayer.Max;
+            var durability = construction.Durability;
             var chance = Mathf.Clamp(
-                (1f - soilDurability) * this.soilFactor - (unityDurability * this.constructionFactor),
+                (1f - soilDurability) * this.soilFactor - (durability * this.constructionFactor),
                 0,
                 1);
             if (Random.value < chance)
             {
-                unitsLayer.DestroyUnit(unityConstruction.Unit, false);
+                unitsLayer.DestroyUnit(construction.Unit, false);
             }
         }
 
