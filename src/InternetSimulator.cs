@@ -48,9 +48,9 @@ public class InternetSimulator : GameBehaviour
 	private void RecalculateEnergy()
 	{
 		internetOverlay.ClearActiveTiles();
-		foreach (InternetConsumer unitsWithTrait in unitsLayer.GetUnitsWithTrait<InternetConsumer>())
+		foreach (InternetConsumer consumer in unitsLayer.GetUnitsWithTrait<InternetConsumer>())
 		{
-			unitsWithTrait.CurrentInternet = 0;
+			consumer.CurrentInternet = 0;
 		}
 		// Sources with a critical problem give nothing; a source on both networks pushes its full
 		// output down each graph separately.
@@ -74,31 +74,31 @@ public class InternetSimulator : GameBehaviour
 	private void TransferInternet(InternetSource source, GraphLayer graph)
 	{
 		System.Collections.Generic.IEnumerable<TileIndex> connected = graph.GetConnected(new TileIndex[] { source.Unit.Tile });
-		int num = source.InternetGenerated;
+		int remaining = source.InternetGenerated;
 		internetOverlay.Activate(source.Unit.Footprint);
 		foreach (TileIndex item in connected)
 		{
 			Unit unitAt = unitsLayer.GetUnitAt(item);
-			if ((bool)unitAt)
+			if (unitAt)
 			{
-				InternetConsumer component = unitAt.GetComponent<InternetConsumer>();
+				InternetConsumer consumer = unitAt.GetComponent<InternetConsumer>();
 				// A consumer that is already full is skipped, so a second source or the second
 				// network never oversupplies it.
-				if (!(component == null) && !component.HasInternet)
+				if (consumer != null && !consumer.HasInternet)
 				{
-					int num2 = component.InternetRequired - component.CurrentInternet;
+					int needed = consumer.InternetRequired - consumer.CurrentInternet;
 					// Example: 3 still needed and 2 left gives 2, leaving the consumer 1 short and
 					// the source empty.
-					int num3 = Mathf.Min(num2, num);
-					component.CurrentInternet += num3;
-					num -= num3;
-					if (component.HasInternet)
+					int given = Mathf.Min(needed, remaining);
+					consumer.CurrentInternet += given;
+					remaining -= given;
+					if (consumer.HasInternet)
 					{
-						internetOverlay.Activate(component.Unit.Footprint);
+						internetOverlay.Activate(consumer.Unit.Footprint);
 					}
 					// The loop stops once the output reaches zero, so tiles further along are not
 					// lit on the overlay.
-					if (num == 0)
+					if (remaining == 0)
 					{
 						break;
 					}
@@ -111,6 +111,6 @@ public class InternetSimulator : GameBehaviour
 				internetOverlay.Activate(item);
 			}
 		}
-		source.InternetRemaining = num;
+		source.InternetRemaining = remaining;
 	}
 }

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-
 public class MoneySimulator : MonthlyBehaviour
 {
 	protected override void OnMonthStart()
@@ -9,18 +7,17 @@ public class MoneySimulator : MonthlyBehaviour
 		{
 			return;
 		}
-		int num = 0;
-		IEnumerable<Maintenance> unitsWithTrait = UnitsLayer.GetUnitsWithTrait<Maintenance>();
-		foreach (Maintenance item in unitsWithTrait)
+		int income = 0;
+		foreach (Maintenance item in UnitsLayer.GetUnitsWithTrait<Maintenance>())
 		{
 			int value = item.Value;
 			if (value == 0)
 			{
 				continue;
 			}
-			// num tracks the net monthly change: upkeep of units and network layers minus, then
+			// income tracks the net monthly change: upkeep of units and network layers minus, then
 			// profit plus.
-			num -= value;
+			income -= value;
 			City.Money -= value;
 			if (MonoSingleton<Game>.Instance.showMoney && value > 0)
 			{
@@ -32,26 +29,25 @@ public class MoneySimulator : MonthlyBehaviour
 			int maintenanceCost = layer.MaintenanceCost;
 			if (maintenanceCost > 0)
 			{
-				num -= maintenanceCost;
+				income -= maintenanceCost;
 				City.Money -= maintenanceCost;
 			}
 		}
-		IEnumerable<Profit> unitsWithTrait2 = UnitsLayer.GetUnitsWithTrait<Profit>();
-		foreach (Profit item2 in unitsWithTrait2)
+		foreach (Profit profit in UnitsLayer.GetUnitsWithTrait<Profit>())
 		{
-			int value2 = item2.Value;
-			if (value2 == 0)
+			int amount = profit.Value;
+			if (amount == 0)
 			{
 				continue;
 			}
-			num += value2;
-			City.Money += value2;
-			if (MonoSingleton<Game>.Instance.showMoney && value2 > 0)
+			income += amount;
+			City.Money += amount;
+			if (MonoSingleton<Game>.Instance.showMoney && amount > 0)
 			{
-				MonoSingleton<MoneySpawner>.Instance.SpawnAt(value2, item2.Unit.Center);
+				MonoSingleton<MoneySpawner>.Instance.SpawnAt(amount, profit.Unit.Center);
 			}
 		}
 		// Only the net figure is stored; the individual items are applied to Money directly.
-		MonoSingleton<Game>.Instance.City.Income = num;
+		MonoSingleton<Game>.Instance.City.Income = income;
 	}
 }
