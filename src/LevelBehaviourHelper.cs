@@ -54,19 +54,19 @@ public static class LevelBehaviourHelper
 	/// </summary>
 	private static T InternalGetOrCreateComponent<T>(GameObject go, bool allowDuplicate) where T : Component
 	{
-		T val;
+		T component;
 		if (allowDuplicate)
 		{
-			val = go.AddComponent<T>();
+			component = go.AddComponent<T>();
 		}
 		else
 		{
-			val = go.GetComponent<T>();
-			if ((UnityEngine.Object)(object)val == null)
+			component = go.GetComponent<T>();
+			if ((UnityEngine.Object)component == null)
 			{
-				val = go.AddComponent<T>();
+				component = go.AddComponent<T>();
 			}
 		}
-		return val;
+		return component;
 	}
 }

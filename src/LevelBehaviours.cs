@@ -12,12 +12,12 @@ public class LevelBehaviours : MonoBehaviour
 	/// </summary>
 	public void Deserialize(string json)
 	{
-		Dictionary<string, object> obj = Json.Deserialize(json) as Dictionary<string, object>;
-		if (obj == null)
+		Dictionary<string, object> parsed = Json.Deserialize(json) as Dictionary<string, object>;
+		if (parsed == null)
 		{
 			return;
 		}
-		foreach (KeyValuePair<string, object> item in obj)
+		foreach (KeyValuePair<string, object> item in parsed)
 		{
 			string key = item.Key;
 			Dictionary<string, object> dictionary = item.Value as Dictionary<string, object>;
@@ -27,10 +27,10 @@ public class LevelBehaviours : MonoBehaviour
 			}
 			// Duplicates are off, so loading twice updates the same component instead of adding
 			// another.
-			SerializableGameBehaviour orCreateComponent = LevelBehaviourHelper.GetOrCreateComponent(base.gameObject, key, false);
-			if (orCreateComponent != null)
+			SerializableGameBehaviour behaviour = LevelBehaviourHelper.GetOrCreateComponent(base.gameObject, key, false);
+			if (behaviour != null)
 			{
-				orCreateComponent.GameBehaviourDeserialize(dictionary);
+				behaviour.GameBehaviourDeserialize(dictionary);
 			}
 		}
 	}
@@ -38,10 +38,9 @@ public class LevelBehaviours : MonoBehaviour
 	public string Serialize()
 	{
 		Dictionary<string, object> dictionary = new Dictionary<string, object>();
-		Component[] components = GetComponents(typeof(SerializableGameBehaviour));
-		foreach (Component component in components)
+		foreach (Component component in GetComponents(typeof(SerializableGameBehaviour)))
 		{
-			SerializableGameBehaviour serializableGameBehaviour = (SerializableGameBehaviour)(object)component;
+			SerializableGameBehaviour serializableGameBehaviour = (SerializableGameBehaviour)component;
 			// The key is the full type name so Deserialize can resolve it again; two components of
 			// the same type share one key and the last one wins.
 			dictionary[serializableGameBehaviour.GetType().ToString()] = serializableGameBehaviour.GameBehaviourSerialize();

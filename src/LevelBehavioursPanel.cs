@@ -22,15 +22,15 @@ public class LevelBehavioursPanel : MonoBehaviour
     public void Initialize()
     {
         this.levelBehaviours = Game.Instance.City.GetComponentInChildren<LevelBehaviours>();
-        foreach (object obj in this.container)
+        foreach (object child in this.container)
         {
             // Destroy is deferred to the end of the frame, so the children stay in place while
             // this loop walks them.
-            UnityEngine.Object.Destroy(((Transform)obj).gameObject);
+            UnityEngine.Object.Destroy(((Transform)child).gameObject);
         }
-        foreach (object obj2 in this.buttonContainer)
+        foreach (object child in this.buttonContainer)
         {
-            UnityEngine.Object.Destroy(((Transform)obj2).gameObject);
+            UnityEngine.Object.Destroy(((Transform)child).gameObject);
         }
         this.buttons.Clear();
         foreach (KeyValuePair<Type, GameEditorSection> keyValuePair in LevelBehavioursPanel.GetGameEditorTypes())
@@ -113,9 +113,9 @@ public class LevelBehavioursPanel : MonoBehaviour
 
     private void CreateWidgetForInfo(NewRuleButton button, Type widgetType)
     {
-        SerializableGameBehaviour orCreateComponent = LevelBehaviourHelper.GetOrCreateComponent(this.levelBehaviours.gameObject, widgetType, true);
-        orCreateComponent.GameBehaviourDefaultInitialize();
-        this.CreateWidget(button, widgetType, orCreateComponent);
+        SerializableGameBehaviour behaviour = LevelBehaviourHelper.GetOrCreateComponent(this.levelBehaviours.gameObject, widgetType, true);
+        behaviour.GameBehaviourDefaultInitialize();
+        this.CreateWidget(button, widgetType, behaviour);
         // Starting the coroutine by string name means renaming the ScrollToBottom method silently
         // stops the scroll.
         base.StartCoroutine("ScrollToBottom");
