@@ -47,8 +47,7 @@ public class HappinessSimulator : GameBehaviour
 				}
 			}
 		}
-		System.Collections.Generic.IEnumerable<HappinessSource> unitsWithTrait = UnitsLayer.GetUnitsWithTrait<HappinessSource>();
-		foreach (HappinessSource item in unitsWithTrait)
+		foreach (HappinessSource item in UnitsLayer.GetUnitsWithTrait<HappinessSource>())
 		{
 			// Sources with a negative Max always apply, even on a broken unit; positive ones need
 			// no critical problems.

@@ -14,11 +14,10 @@ public class LeaveRubble : GameBehaviour
 		}
 		UnitsLayer unitsLayer = City.GetLayer<UnitsLayer>("Units");
 		PropsLayer propsLayer = City.GetLayer<PropsLayer>("Props");
-		int num = Random.Range(0, propsLayer.RubbleCount);
-		System.Collections.Generic.IEnumerable<TileIndex> footprint = Unit.Footprint;
-		foreach (TileIndex item in footprint)
+		int variant = Random.Range(0, propsLayer.RubbleCount);
+		foreach (TileIndex item in Unit.Footprint)
 		{
-			propsLayer.CreateRubble(item, num);
+			propsLayer.CreateRubble(item, variant);
 		}
 	}
 }
