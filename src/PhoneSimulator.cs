@@ -39,24 +39,22 @@ public class PhoneSimulator : GameBehaviour
 		mobileC.ClearData(0);
 		// The working sources are collected once into an array, so coverage and transfer use the
 		// same set.
-		PhoneSource[] array = (from phoneSource in unitsLayer.GetUnitsWithTrait<PhoneSource>()
+		PhoneSource[] workingSources = (from phoneSource in unitsLayer.GetUnitsWithTrait<PhoneSource>()
 			where phoneSource.Unit.NoCriticalProblems
 			select phoneSource).ToArray();
-		PhoneSource[] array2 = array;
-		foreach (PhoneSource phoneSource2 in array2)
+		foreach (PhoneSource source in workingSources)
 		{
-			phoneSource2.ApplyPhone();
+			source.ApplyPhone();
 		}
 		// Consumers are zeroed only after coverage is applied, and before transfer, so each pass
 		// starts from empty.
-		foreach (PhoneConsumer unitsWithTrait in unitsLayer.GetUnitsWithTrait<PhoneConsumer>())
+		foreach (PhoneConsumer consumer in unitsLayer.GetUnitsWithTrait<PhoneConsumer>())
 		{
-			unitsWithTrait.CurrentPhone = 0;
+			consumer.CurrentPhone = 0;
 		}
-		PhoneSource[] array3 = array;
-		foreach (PhoneSource phoneSource3 in array3)
+		foreach (PhoneSource source in workingSources)
 		{
-			TransferPhone(phoneSource3);
+			TransferPhone(source);
 		}
 	}
 
@@ -74,25 +72,24 @@ public class PhoneSimulator : GameBehaviour
 	/// </summary>
 	private void TransferPhone(PhoneSource source)
 	{
-		System.Collections.Generic.IEnumerable<TileIndex> circle = source.Circle;
-		int num = source.PhoneGenerated;
-		foreach (TileIndex item in circle)
+		int remaining = source.PhoneGenerated;
+		foreach (TileIndex item in source.Circle)
 		{
 			if (source.IsPhoneReachingTile(item))
 			{
 				Unit unitAt = unitsLayer.GetUnitAt(item);
-				if ((bool)unitAt)
+				if (unitAt)
 				{
-					PhoneConsumer component = unitAt.GetComponent<PhoneConsumer>();
-					if (!(component == null) && !component.HasPhone)
+					PhoneConsumer consumer = unitAt.GetComponent<PhoneConsumer>();
+					if (consumer != null && !consumer.HasPhone)
 					{
-						int num2 = component.PhoneRequired - component.CurrentPhone;
+						int needed = consumer.PhoneRequired - consumer.CurrentPhone;
 						// Example: a need of 2 with 1 left gives 1, leaving the consumer still
 						// short.
-						int num3 = Mathf.Min(num2, num);
-						component.CurrentPhone += num3;
-						num -= num3;
-						if (num == 0)
+						int given = Mathf.Min(needed, remaining);
+						consumer.CurrentPhone += given;
+						remaining -= given;
+						if (remaining == 0)
 						{
 							break;
 						}
@@ -101,6 +98,6 @@ public class PhoneSimulator : GameBehaviour
 			}
 		}
 		// The leftover is stored on the source after the loop.
-		source.PhoneLeft = num;
+		source.PhoneLeft = remaining;
 	}
 }

@@ -21,9 +21,9 @@ public class SolarEnergySimulator : MonthlyBehaviour
 		// Months are 1-based here, so averageOutputPerMonth needs one entry per month. Example:
 		// 0.6 with variation 0.05 gives a value between 0.55 and 0.65.
 		outputThisMonth = Mathf.Clamp(averageOutputPerMonth[month - 1] + Random.Range(-1f, 1f) * variation, 0f, 1f);
-		foreach (SolarEnergySource unitsWithTrait in layer.GetUnitsWithTrait<SolarEnergySource>())
+		foreach (SolarEnergySource source in layer.GetUnitsWithTrait<SolarEnergySource>())
 		{
-			unitsWithTrait.RestrictEnergy(outputThisMonth);
+			source.RestrictEnergy(outputThisMonth);
 		}
 	}
 }
