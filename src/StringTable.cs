@@ -254,12 +254,12 @@ public class StringTable : MonoSingleton<StringTable>
 
         IEnumerable<IList<string>> lines = CsvParser.Parse(table.text, separator, doubleQuote);
 
-        List<LocalizedString> list = new List<LocalizedString>();
+        List<LocalizedString> entries = new List<LocalizedString>();
 
         // skip first line
         int drop = 1;
 
-        foreach (IList<string> current in lines)
+        foreach (IList<string> row in lines)
         {
             if (drop > 0)
             {
@@ -267,13 +267,12 @@ public class StringTable : MonoSingleton<StringTable>
                 continue;
             }
 
-            LocalizedString localizedString = new LocalizedString(current);
-            list.Add(localizedString);
+            entries.Add(new LocalizedString(row));
         }
 
-        foreach (LocalizedString current2 in list)
+        foreach (LocalizedString entry in entries)
         {
-            this.localizedStringsDictionary[current2.Get(0)] = current2;
+            this.localizedStringsDictionary[entry.Get(0)] = entry;
         }
     }
 

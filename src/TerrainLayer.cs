@@ -160,8 +160,7 @@ public class TerrainLayer : CityLayer {
       return colorGrid[x, y];
 
     // Alpha is dropped, and the result is always opaque.
-    var average = new Vector3(colorGrid[x, y].r, colorGrid[x, y].g, colorGrid[x, y].b);
-    var total = average;
+    var total = new Vector3(colorGrid[x, y].r, colorGrid[x, y].g, colorGrid[x, y].b);
     var amount = 1;
     if (x > 0 && (corner == 0 || corner == 1)) {
       total += new Vector3(colorGrid[x - 1, y].r, colorGrid[x - 1, y].g, colorGrid[x - 1, y].b);

@@ -15,8 +15,7 @@ public static class TileRegion
         {
             // SelectRectangle returns nothing beyond 64 tiles across, so an amount above 32 yields
             // an empty set.
-            IEnumerable<TileIndex> rectTiles = TileRegion.SelectRectangle(new TileIndex(index.X - amount, index.Y - amount), new TileIndex(index.X + amount, index.Y + amount));
-            foreach (TileIndex rectTile in rectTiles)
+            foreach (TileIndex rectTile in TileRegion.SelectRectangle(new TileIndex(index.X - amount, index.Y - amount), new TileIndex(index.X + amount, index.Y + amount)))
             {
                 results.Add(rectTile);
             }
