@@ -39,16 +39,16 @@ public class TerrainDisplaceTool : Tool
 
 	public override void Apply (IEnumerable<TileIndex> indices)
 	{
-		int a = amount;
+		int step = amount;
 		// Right click (button 1) lowers by amount; any other button raises.
-		if (LastClickButton == 1) a *= -1;
+		if (LastClickButton == 1) step *= -1;
 		// Move the terrain
-		TileIndex[] array = indices as TileIndex[] ?? indices.ToArray();
+		TileIndex[] brushTiles = indices as TileIndex[] ?? indices.ToArray();
 		// Tiles one step past the brush, within the map, are cleared before the heights move.
-		IEnumerable<TileIndex> extended = array.Enlarge(1);
+		IEnumerable<TileIndex> extended = brushTiles.Enlarge(1);
 		IEnumerable<TileIndex> allIndices = extended.Where(tile => !terrainLayer.City.IsOutsideBounds(tile));
 		terrainLayer.City.ClearTiles(allIndices, true, true);
-		terrainLayer.Displace(array, a);
+		terrainLayer.Displace(brushTiles, step);
 	}
 
 	public override bool CanApply (IEnumerable<TileIndex> tiles)

@@ -39,12 +39,12 @@ public class TerrainLevelTool : Tool
 	public override void Apply (IEnumerable<TileIndex> indices)
 	{
 		// Flatten the terrain
-		TileIndex[] array = indices as TileIndex[] ?? indices.ToArray();
+		TileIndex[] brushTiles = indices as TileIndex[] ?? indices.ToArray();
 		// Tiles one step past the brush, within the map, are cleared before the ground is planed.
-		IEnumerable<TileIndex> extended = array.Enlarge(1);
+		IEnumerable<TileIndex> extended = brushTiles.Enlarge(1);
 		IEnumerable<TileIndex> allIndices = extended.Where(tile => !terrainLayer.City.IsOutsideBounds(tile));
 		terrainLayer.City.ClearTiles(allIndices, true, true);
-		terrainLayer.Plane(array, level);
+		terrainLayer.Plane(brushTiles, level);
 	}
 
 	public override bool CanApply (IEnumerable<TileIndex> tiles)
