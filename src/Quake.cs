@@ -35,7 +35,6 @@ public class Quake : MonoSingleton<Quake>
         if (duration > 0)
         {
             duration -= Time.deltaTime;
-            var shakeAmount = this.shakeAmount;
             transform.position = storePosition + (Random.insideUnitSphere * shakeAmount);
             if (duration <= 0)
             {

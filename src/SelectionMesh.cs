@@ -155,14 +155,14 @@ public class SelectionMesh : MonoBehaviour
         colors.Clear();
         Color red = new Color(1, 0, 0, 0.5f);
         Color green = new Color(0, 1, 0, 0.5f);
-        foreach (TileIndex prevSelectedTile in selection)
+        foreach (TileIndex selectedTile in selection)
         {
             // Tiles off the city grid are skipped so the terrain lookup never sees them.
-            if (OutsideBounds(prevSelectedTile.X, prevSelectedTile.Y))
+            if (OutsideBounds(selectedTile.X, selectedTile.Y))
             {
                 continue;
             }
-            terrainLayer.GetVertices(prevSelectedTile, vertices, triangles);
+            terrainLayer.GetVertices(selectedTile, vertices, triangles);
             // The whole selection shares one colour, green when valid and red otherwise.
             Color color = IsGood ? green : red;
             // 6 pointsU per face per tile
