@@ -65,12 +65,12 @@ public class Tooltip : MonoSingleton<Tooltip>
         this.label.text = text;
         if (small)
         {
-            this.rectTransform.sizeDelta = new Vector2((float)this.smallWidth, this.rectTransform.sizeDelta.y);
+            this.rectTransform.sizeDelta = new Vector2(this.smallWidth, this.rectTransform.sizeDelta.y);
             this.label.center = true;
         }
         else
         {
-            this.rectTransform.sizeDelta = new Vector2((float)this.largeWidth, this.rectTransform.sizeDelta.y);
+            this.rectTransform.sizeDelta = new Vector2(this.largeWidth, this.rectTransform.sizeDelta.y);
             this.label.center = false;
         }
         // Checked again after assignment because the localized text box may resolve the key to an
@@ -99,55 +99,55 @@ public class Tooltip : MonoSingleton<Tooltip>
 
     private void FollowMouse()
     {
-        Vector2 vector;
+        Vector2 mouseLocal;
         // Converts the mouse and the top-right screen corner into canvas world space, so clamping
         // works for any canvas scale or camera.
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvas.transform as RectTransform, Input.mousePosition, this.canvas.worldCamera, out vector);
-        Vector3 vector2 = this.canvas.transform.TransformPoint(vector);
-        Vector2 vector3;
-        RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvas.transform as RectTransform, new Vector2((float)Screen.width, (float)Screen.height), this.canvas.worldCamera, out vector3);
-        Vector3 vector4 = this.canvas.transform.TransformPoint(vector3);
-        Vector3 vector5 = this.canvas.transform.TransformVector(this.rectTransform.sizeDelta);
-        Vector3 vector6 = this.canvas.transform.TransformVector(this.anchor.transform.localPosition);
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvas.transform as RectTransform, Input.mousePosition, this.canvas.worldCamera, out mouseLocal);
+        Vector3 position = this.canvas.transform.TransformPoint(mouseLocal);
+        Vector2 cornerLocal;
+        RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvas.transform as RectTransform, new Vector2(Screen.width, Screen.height), this.canvas.worldCamera, out cornerLocal);
+        Vector3 topRight = this.canvas.transform.TransformPoint(cornerLocal);
+        Vector3 size = this.canvas.transform.TransformVector(this.rectTransform.sizeDelta);
+        Vector3 anchorOffset = this.canvas.transform.TransformVector(this.anchor.transform.localPosition);
         // Offsets by the anchor so the pointer lands on the anchor point, not on the pivot.
-        vector2 -= vector6;
+        position -= anchorOffset;
         this.triangle.transform.localPosition = new Vector3(this.originalTriangleLocalPosition.x, this.triangle.transform.localPosition.y, this.triangle.transform.localPosition.z);
         this.triangleTop.transform.localPosition = new Vector3(this.originalTopTriangleLocalPosition.x, this.triangleTop.transform.localPosition.y, this.triangleTop.transform.localPosition.z);
         bool active = false;
-        float num = 0f;
-        bool flag = false;
-        // The left edge clamps to zero and sets flag without setting num. The triangle then stays
+        float shift = 0f;
+        bool clampedX = false;
+        // The left edge clamps to zero and sets clampedX without setting shift. The triangle then stays
         // at its original x because Translate moves it by 0.
-        if (vector2.x < 0f)
+        if (position.x < 0f)
         {
-            flag = true;
-            vector2.x = 0f;
+            clampedX = true;
+            position.x = 0f;
         }
-        if (vector2.y < 0f)
+        if (position.y < 0f)
         {
-            vector2.y = 0f;
+            position.y = 0f;
         }
-        // On right overflow the box is pushed back inside the screen. num is the overflow, for
+        // On right overflow the box is pushed back inside the screen. shift is the overflow, for
         // example 1300 + 200 - 1440 = 60. The triangle is later moved right by 60 so it still
         // points at the cursor.
-        if (vector2.x + vector5.x >= vector4.x)
+        if (position.x + size.x >= topRight.x)
         {
-            flag = true;
-            num = vector2.x + vector5.x - vector4.x;
-            vector2.x = vector4.x - vector5.x;
+            clampedX = true;
+            shift = position.x + size.x - topRight.x;
+            position.x = topRight.x - size.x;
         }
         // At the top edge the box flips below the cursor, moving by its height plus a 45-unit gap.
         // The top triangle replaces the bottom one.
-        if (vector2.y + vector5.y >= vector4.y)
+        if (position.y + size.y >= topRight.y)
         {
-            vector2.y -= vector5.y + 45f;
+            position.y -= size.y + 45f;
             active = true;
         }
-        base.transform.position = vector2;
-        if (flag)
+        base.transform.position = position;
+        if (clampedX)
         {
-            this.triangle.transform.Translate(num, 0f, 0f);
-            this.triangleTop.transform.Translate(num, 0f, 0f);
+            this.triangle.transform.Translate(shift, 0f, 0f);
+            this.triangleTop.transform.Translate(shift, 0f, 0f);
         }
         this.triangle.SetActive(!active);
         this.triangleTop.SetActive(active);

@@ -26,10 +26,10 @@ public class TreeRandomizer : MonoBehaviour
         {
             rend.sharedMaterial = mat;
         }
-        float val = Random.Range(0.9f, 1.1f);
-        float val2 = Random.Range(0.9f, 1.1f);
+        float widthScale = Random.Range(0.9f, 1.1f);
+        float heightScale = Random.Range(0.9f, 1.1f);
         // Width and depth share one factor and height varies separately, each between 0.9 and 1.1.
-        root.transform.localScale = new Vector3(val, val2, val);
+        root.transform.localScale = new Vector3(widthScale, heightScale, widthScale);
 
         // Integer overload, so the turn is a whole number of degrees from 0 to 359.
         root.transform.localEulerAngles = new Vector3(root.transform.localEulerAngles.x, Random.Range(0, 360), root.transform.localEulerAngles.z);
