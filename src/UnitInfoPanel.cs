@@ -69,8 +69,8 @@ public class UnitInfoPanel : MonoBehaviour
 	{
 		if (unitInfoPanelEntries.Count % 3 != 0)
 		{
-			int num = 3 - unitInfoPanelEntries.Count % 3;
-			for (int i = 0; i < num; i++)
+			int padding = 3 - unitInfoPanelEntries.Count % 3;
+			for (int i = 0; i < padding; i++)
 			{
 				unitInfoPanelEntries.Add(null);
 			}
@@ -121,8 +121,8 @@ public class UnitInfoPanel : MonoBehaviour
 			}
 			else
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.fakePrefab);
-				gameObject.transform.SetParent(this.container.transform, false);
+				GameObject placeholder = UnityEngine.Object.Instantiate<GameObject>(this.fakePrefab);
+				placeholder.transform.SetParent(this.container.transform, false);
 			}
 		}
 	}
@@ -147,35 +147,35 @@ public class UnitInfoPanel : MonoBehaviour
         unitNameLabel.text = currentUnit.UnitName;
 		// Destroy is deferred until the end of the frame, so old children are still present while
 		// new ones are added. Layout only settles on the next frame.
-		foreach (Transform transform in container.transform)
+		foreach (Transform child in container.transform)
 		{
-			UnityEngine.Object.Destroy(transform.gameObject);
+			UnityEngine.Object.Destroy(child.gameObject);
 		}
-        List<CityResourceBin> list = currentUnit.Resources.CityResourceBins;
+        List<CityResourceBin> resourceBins = currentUnit.Resources.CityResourceBins;
         IEnumerable<UnitProblem.UnitProblemEntry> problems = currentUnit.Problems.GetProblems();
-        var list2 = new List<UnitInfoPanelEntry>();
+        var entries = new List<UnitInfoPanelEntry>();
         // Resources that already have a problem entry are left out here, because they appear as
         // problem tiles instead.
-        IOrderedEnumerable<CityResourceBin> standaloneResources = from r in list
+        IOrderedEnumerable<CityResourceBin> standaloneResources = from r in resourceBins
             where problems.All((UnitProblem.UnitProblemEntry p) => p.problemType.resource != r.Resource)
             orderby r.Resource.Priority
             select r;
-		UnitInfoPanel.ShowResources(standaloneResources, list2);
-		UnitInfoPanel.LineBreak(list2);
+		UnitInfoPanel.ShowResources(standaloneResources, entries);
+		UnitInfoPanel.LineBreak(entries);
         // Order of the groups: standalone resources, then critical problems, then non-critical
         // ones. Each group is sorted by priority and begins on a new row.
         IOrderedEnumerable<UnitProblem.UnitProblemEntry> criticalProblems = from p in problems
 		where p.isCritical
 		orderby p.problemType.priority
 		select p;
-        UnitInfoPanel.ShowProblems(criticalProblems, list, list2);
+        UnitInfoPanel.ShowProblems(criticalProblems, resourceBins, entries);
 		IOrderedEnumerable<UnitProblem.UnitProblemEntry> standardProblems = from p in problems
 		where !p.isCritical
 		orderby p.problemType.priority
 		select p;
-		UnitInfoPanel.LineBreak(list2);
-        UnitInfoPanel.ShowProblems(standardProblems, list, list2);
-        RebuildInterface(list2);
+		UnitInfoPanel.LineBreak(entries);
+        UnitInfoPanel.ShowProblems(standardProblems, resourceBins, entries);
+        RebuildInterface(entries);
 
         var stringBuilder = new StringBuilder();
 
@@ -183,21 +183,21 @@ public class UnitInfoPanel : MonoBehaviour
 
         if (maintenance != null)
         {
-            int num2 = maintenance.Value;
+            int maintenanceCost = maintenance.Value;
             // Zero values are skipped, so a unit with no upkeep or income shows an empty label.
-            if (num2 != 0)
+            if (maintenanceCost != 0)
             {
-                stringBuilder.AppendLine("- " + MonoSingleton<StringTable>.Instance.Localize("@word_maintenace") + ": [-" + num2 + "] [money]");
+                stringBuilder.AppendLine("- " + MonoSingleton<StringTable>.Instance.Localize("@word_maintenace") + ": [-" + maintenanceCost + "] [money]");
             }
         }
         Profit profit = currentUnit.GetComponent<Profit>();
 
         if (profit != null)
         {
-            int num3 = profit.Value;
-            if (num3 != 0)
+            int income = profit.Value;
+            if (income != 0)
             {
-                stringBuilder.AppendLine("- " + MonoSingleton<StringTable>.Instance.Localize("@word_income") + ": [+" + num3 + "] [money]");
+                stringBuilder.AppendLine("- " + MonoSingleton<StringTable>.Instance.Localize("@word_income") + ": [+" + income + "] [money]");
             }
         }
         costProfitLabel.text = TextStyler.Process(stringBuilder.ToString().Trim(), "20", "5");

@@ -33,8 +33,7 @@ public class UnitProblemEntryGui : MonoBehaviour
         this.tooltip.text = string.Empty;
         // Resource-only tiles describe what the unit provides, so they take the output prefix and
         // the fixed colour.
-        bool flag = resourceBin != null && problemEntry == null;
-        if (flag)
+        if (resourceBin != null && problemEntry == null)
         {
             this.icon.sprite = resourceBin.Resource.Icon;
             this.label.text = this.GetOutputPrefix(resourceBin) + this.GetText(resourceBin);
@@ -182,14 +181,14 @@ public class UnitProblemEntryGui : MonoBehaviour
             // Bonus is a percentage turned into a multiplier. For example, a Bonus of 150 gives
             // (150 - 100) / 100 = 0.5. Values of 1 or more are green, 0 or more orange, and below
             // 0 red.
-            float num = (float)resource.Bonus - 100f;
-            num /= 100f;
+            float multiplier = (float)resource.Bonus - 100f;
+            multiplier /= 100f;
             string text = string.Empty;
-            if (num >= 1f)
+            if (multiplier >= 1f)
             {
                 text = "<color=#4A9146>";
             }
-            else if (num >= 0f)
+            else if (multiplier >= 0f)
             {
                 text = "<color=#F09929>";
             }
@@ -202,19 +201,19 @@ public class UnitProblemEntryGui : MonoBehaviour
                 value,
                 " / 100 (<b>",
                 text,
-                num.ToString("0.0"),
+                multiplier.ToString("0.0"),
                 "x</color></b>)"
             });
         }
         // A positive bonus raises the displayed capacity and is shown in green. For example, Value
         // 3, Max 5 and Bonus 2 give "3 / 7 (+2)".
-        string text2 = (resource.Bonus > 0) ? (" (<b><color=#4A9146>+" + resource.Bonus + "</color></b>)") : string.Empty;
+        string bonusText = (resource.Bonus > 0) ? (" (<b><color=#4A9146>+" + resource.Bonus + "</color></b>)") : string.Empty;
         return string.Concat(new object[]
         {
             resource.Value,
             " / ",
             resource.Max + resource.Bonus,
-            text2
+            bonusText
         });
     }
 
