@@ -100,8 +100,7 @@ public class UnitProblem : MonoBehaviour
 		if (!string.IsNullOrEmpty(id))
 		{
 			// For example, "a;b" forces ids "a" and "b".
-			string[] ids = id.Split(';');
-			forcedProblemIds.AddRange(ids);
+			forcedProblemIds.AddRange(id.Split(';'));
 		}
 
 		UpdateShown();
@@ -176,8 +175,8 @@ public class UnitProblem : MonoBehaviour
 		// When forced ids are set they replace the critical filter: any active entry with a listed
 		// id is shown, critical or not.
 		showProblems.AddRange(forcedProblemIds.Count == 0
-			? unitProblemEntries.Where(unitProblem => unitProblem.isCritical && unitProblem.value).Select(unitProblem => unitProblem.problemType).ToArray()
-			: unitProblemEntries.Where(unitProblem => forcedProblemIds.Contains(unitProblem.problemType.id) && unitProblem.value).Select(unitProblem => unitProblem.problemType).ToArray());
+			? unitProblemEntries.Where(entry => entry.isCritical && entry.value).Select(entry => entry.problemType).ToArray()
+			: unitProblemEntries.Where(entry => forcedProblemIds.Contains(entry.problemType.id) && entry.value).Select(entry => entry.problemType).ToArray());
 	}
 
 	private void UpdateUnitDisabledState()

@@ -13,7 +13,6 @@ public class UnitProblemGui : MonoBehaviour
     /// </summary>
     public void SetProblem(UnitProblem.UnitProblemEntry entry)
     {
-        UnitProblem.UnitProblemType problemType = entry.problemType;
-        this.icon.sprite = problemType.icon;
+        this.icon.sprite = entry.problemType.icon;
     }
 }

@@ -23,11 +23,11 @@ public class WindEnergySource : EnergySource
 	{
 		// Wind values are divided by 100 to get a factor; zero average wind raises the problem and
 		// gives a maximum of 0.
-		float num = windLayer.GetAverage(Unit.Footprint) / 100f;
-		hasWind = num > 0f;
+		float windFactor = windLayer.GetAverage(Unit.Footprint) / 100f;
+		hasWind = windFactor > 0f;
 		UpdateUnitProblems();
-		Energy.Max = Mathf.RoundToInt((float)power * num);
-		Unit.ChangeAnimation(num);
+		Energy.Max = Mathf.RoundToInt((float)power * windFactor);
+		Unit.ChangeAnimation(windFactor);
 	}
 
 	private void UpdateUnitProblems()
