@@ -229,18 +229,18 @@ public class UnitsLayer : CityLayer
 
                 //First create all the units
                 var unitData = (List<object>) data["Units"];
-                foreach (Dictionary<string, object> unit in unitData)
+                foreach (Dictionary<string, object> savedUnit in unitData)
                 {
                     try
                     {
-                        var name = (string) unit["Name"];
+                        var name = (string) savedUnit["Name"];
                         // Saved numbers come back as long, so they are unboxed as long before
                         // narrowing to int.
-                        var x = (int) (long) unit["X"];
-                        var y = (int) (long) unit["Y"];
+                        var x = (int) (long) savedUnit["X"];
+                        var y = (int) (long) savedUnit["Y"];
                         // Rotation is optional in saved data and defaults to 0.
-                        var rotation = unit.ContainsKey("Rotation") ? (int) (long) unit["Rotation"] : 0;
-                        var resourcesData = (Dictionary<string, object>) unit["Resources"];
+                        var rotation = savedUnit.ContainsKey("Rotation") ? (int) (long) savedUnit["Rotation"] : 0;
+                        var resourcesData = (Dictionary<string, object>) savedUnit["Resources"];
                         CreateUnit(name, new TileIndex(x, y), rotation, true, resourcesData);
                     }
                     catch (Exception ex)
