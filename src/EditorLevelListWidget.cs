@@ -11,7 +11,7 @@ public class EditorLevelListWidget : MonoBehaviour
     /// Shared by every widget instance and keyed by level id. Null means not fetched yet;
     /// ClearCache forces the next build to request again.
     /// </summary>
-    private static Dictionary<int, EditorLevelListWidgetItemData> itemDataList;
+    private static Dictionary<int, EditorLevelListWidgetItemData> itemDataById;
 
 
     [SerializeField]
@@ -33,7 +33,7 @@ public class EditorLevelListWidget : MonoBehaviour
 
     public static void ClearCache()
     {
-        itemDataList = null;
+        itemDataById = null;
     }
 
     private void ClearItems()
@@ -61,14 +61,14 @@ public class EditorLevelListWidget : MonoBehaviour
             return;
         }
 
-        if (itemDataList == null)
+        if (itemDataById == null)
         {
             AsyncRequestScreen.Instance.Show();
 
             // Set before the request returns, so a build during the request reuses this dictionary
             // instead of requesting again. If parsing fails it stays empty, and later builds show
             // the empty notice without a new request.
-            itemDataList = new Dictionary<int, EditorLevelListWidgetItemData>();
+            itemDataById = new Dictionary<int, EditorLevelListWidgetItemData>();
 
             WebRequests.Levels(this, UserAuthentication.Username, delegate(string result)
             {
@@ -127,7 +127,7 @@ public class EditorLevelListWidget : MonoBehaviour
                             }
 
                             // Add throws if the response repeats an id.
-                            itemDataList.Add(id, data);
+                            itemDataById.Add(id, data);
                         }
                     }
 
@@ -176,7 +176,7 @@ public class EditorLevelListWidget : MonoBehaviour
     {
         if (isMyLevels)
         {
-            foreach (EditorLevelListWidgetItemData data in itemDataList.Values.Where((EditorLevelListWidgetItemData data) => { return data.username == UserAuthentication.Username; }).OrderByDescending((EditorLevelListWidgetItemData item) => { return item.totalRating; }))
+            foreach (EditorLevelListWidgetItemData data in itemDataById.Values.Where((EditorLevelListWidgetItemData data) => { return data.username == UserAuthentication.Username; }).OrderByDescending((EditorLevelListWidgetItemData item) => { return item.totalRating; }))
             {
                 CreateItem(data);
             }
@@ -184,7 +184,7 @@ public class EditorLevelListWidget : MonoBehaviour
         else
         {
             // Others' levels rated -10 or lower are hidden, while -9 still shows.
-            foreach (EditorLevelListWidgetItemData data in itemDataList.Values.Where((EditorLevelListWidgetItemData data) => { return data.username != UserAuthentication.Username && data.totalRating >= -9 && data.isPublic; }).OrderByDescending((EditorLevelListWidgetItemData item) => { return item.totalRating; }))
+            foreach (EditorLevelListWidgetItemData data in itemDataById.Values.Where((EditorLevelListWidgetItemData data) => { return data.username != UserAuthentication.Username && data.totalRating >= -9 && data.isPublic; }).OrderByDescending((EditorLevelListWidgetItemData item) => { return item.totalRating; }))
             {
                 CreateItem(data);
             }

@@ -30,7 +30,7 @@ public class InternetSimulator : GameBehaviour
 
 	public override void OnBehaviourUpdate()
 	{
-		RecalculateEnergy();
+		RecalculateInternet();
 	}
 
 	public override void OnBehaviourStart(bool isLoading)
@@ -45,7 +45,7 @@ public class InternetSimulator : GameBehaviour
 	/// Every consumer is zeroed before any source hands out supply, so a unit that loses its
 	/// connection shows the shortage on this pass instead of keeping last week's value.
 	/// </summary>
-	private void RecalculateEnergy()
+	private void RecalculateInternet()
 	{
 		internetOverlay.ClearActiveTiles();
 		foreach (InternetConsumer consumer in unitsLayer.GetUnitsWithTrait<InternetConsumer>())

@@ -40,7 +40,7 @@ public class PollutionSimulator : GameBehaviour {
 
 		foreach(PollutionSource source in sources) {
 			if(source.Unit.NoCriticalProblems) {
-				source.ApplyPolution ();
+				source.ApplyPollution ();
 			}
 		}
 	}

@@ -36,7 +36,7 @@ public class PollutionSource : GameBehaviour, HasRadius {
 		get { return this.Radius; }
 	}
 
-	public void ApplyPolution () {
+	public void ApplyPollution () {
 		// With Max 10, Min 2 and Output 0.5 this spreads 5 at the centre and 1 at the edge; int
 		// casts round down.
 		this.pollutionLayer.DisplaceValueWithFallout (this.Unit.Tile, this.Radius, (int)(this.Max * this.Output), (int)(this.Min * this.Output));

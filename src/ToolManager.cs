@@ -27,7 +27,7 @@ public class ToolManager : MonoBehaviour
 	string save;
 
 	Vector2 previousMouse;
-	float moveThresold = 5f;
+	float moveThreshold = 5f;
 	bool canPaintAgain;
 
 	public void SetTool(Tool tool)
@@ -157,7 +157,7 @@ public class ToolManager : MonoBehaviour
 		int mousedown = InputHelper.GetMouseButton();
 
 		// Use a threshold so accidental mouse moves don't stop painting
-		canPaintAgain = Vector2.Distance(mouse, previousMouse) > moveThresold;
+		canPaintAgain = Vector2.Distance(mouse, previousMouse) > moveThreshold;
 
 		// Path tool is handled in it's own script
 		if(currentTool.Shape == ToolShape.Path) {
