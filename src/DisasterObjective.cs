@@ -48,7 +48,7 @@ public class DisasterObjective : Objective
         {
             // Repeats every few ticks while population stays at or above the trigger until a
             // disaster is survived.
-            TriggerDisaster(new System.Action(HandleDisasterAftermath));
+            TriggerDisaster(HandleDisasterAftermath);
         }
     }
 

@@ -16,8 +16,8 @@ public class GameEditorField : Attribute {
 	private int maxInt = 999999999;
 	private string suffix = string.Empty;
 
-	public GameEditorField (string Label, GameEditorFieldType fieldType) {
-		this.Label = Label;
+	public GameEditorField (string label, GameEditorFieldType fieldType) {
+		this.Label = label;
 		this.FieldType = fieldType;
 	}
 	public int MinInt {

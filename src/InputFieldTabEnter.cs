@@ -20,7 +20,7 @@ public class InputFieldTabEnter : MonoBehaviour
 	/// <summary>
 	/// Only flags the end of editing; Update decides whether Return triggered it.
 	/// </summary>
-	private void EndedEdit(string arg0)
+	private void EndedEdit(string text)
 	{
 		endedEdit = true;
 	}

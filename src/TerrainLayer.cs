@@ -390,8 +390,8 @@ public class TerrainLayer : CityLayer {
     Plane(indices, highestPoint);
   }
 
-  public void Plane(IEnumerable<TileIndex> tiles, int amount) {
-    foreach (var tile in tiles) Plane(tile, amount);
+  public void Plane(IEnumerable<TileIndex> tiles, int level) {
+    foreach (var tile in tiles) Plane(tile, level);
   }
 
   /// <summary>

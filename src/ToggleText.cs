@@ -25,9 +25,9 @@ public class ToggleText : MonoBehaviour
         this.OnChanged(this.toggle.isOn);
     }
 
-    private void OnChanged(bool arg0)
+    private void OnChanged(bool isOn)
     {
-        if (arg0)
+        if (isOn)
         {
             this.toggle.colors = this.onColors;
         }

@@ -77,9 +77,9 @@ public class UnitInfoPanel : MonoBehaviour
 		}
 	}
 
-	private static void ShowProblems(IEnumerable<UnitProblem.UnitProblemEntry> criticalProblems, List<CityResourceBin> resources, List<UnitInfoPanelEntry> unitInfoPanelEntries)
+	private static void ShowProblems(IEnumerable<UnitProblem.UnitProblemEntry> problems, List<CityResourceBin> resources, List<UnitInfoPanelEntry> unitInfoPanelEntries)
 	{
-		foreach (UnitProblem.UnitProblemEntry unitProblemEntry in criticalProblems)
+		foreach (UnitProblem.UnitProblemEntry unitProblemEntry in problems)
 		{
 			CityResourceBin cityResourceBin = null;
 			if (unitProblemEntry.problemType.resource != null)
