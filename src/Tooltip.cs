@@ -116,8 +116,8 @@ public class Tooltip : MonoSingleton<Tooltip>
         bool active = false;
         float shift = 0f;
         bool clampedX = false;
-        // The left edge clamps to zero and sets clampedX without setting shift. The triangle then stays
-        // at its original x because Translate moves it by 0.
+        // The left edge clamps to zero and sets clampedX without setting shift. The triangle then
+        // stays at its original x because Translate moves it by 0.
         if (position.x < 0f)
         {
             clampedX = true;
